@@ -1,0 +1,13 @@
+namespace SimpleJSON
+{
+	/// <summary>
+	/// Thin entry point that forwards to JSONNode.Parse.
+	/// </summary>
+	public static class JSON
+	{
+		public static JSONNode Parse(string aJSON)
+		{
+			return JSONNode.Parse(aJSON);
+		}
+	}
+}
