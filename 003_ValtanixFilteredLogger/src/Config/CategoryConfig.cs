@@ -1,0 +1,8 @@
+namespace Valtanix.FilteredLogger.Config
+{
+    public class CategoryConfig
+    {
+        public string Name;
+        public Severity TypeFilter;
+    }
+}
