@@ -7,5 +7,4 @@ namespace UnityEngine
     public class Canvas : Object { }
     public class Coroutine { }
     public class Texture2D : Object { }
-    public struct Vector2 { }
 }
