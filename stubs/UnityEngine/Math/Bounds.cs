@@ -84,6 +84,27 @@ namespace UnityEngine
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
 
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float tMin = 0f, tMax = float.PositiveInfinity;
+            distance = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = min[i], hi = max[i];
+                if (Mathf.Abs(d) < 1e-8f)
+                {
+                    if (o < lo || o > hi) return false;
+                    continue;
+                }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                tMin = Mathf.Max(tMin, Mathf.Min(t1, t2));
+                tMax = Mathf.Min(tMax, Mathf.Max(t1, t2));
+                if (tMin > tMax) return false;
+            }
+            distance = tMin;
+            return true;
+        }
+
         public static bool operator ==(Bounds lhs, Bounds rhs)
         {
             return lhs.center == rhs.center && lhs.extents == rhs.extents;

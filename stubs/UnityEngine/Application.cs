@@ -1,0 +1,62 @@
+// Stand-in for UnityEngine.Application, Screen and SystemInfo: an Android device, not the editor.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum SystemLanguage { English = 10, Unknown = 42 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public static class Application
+    {
+        public static event Action<string> URLOpened;
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version { get; set; } = "1.0";
+        public static string buildGUID { get; set; } = "00000000000000000000000000000000";
+        public static string identifier { get; set; } = "com.example.game";
+        public static int targetFrameRate { get; set; } = 60;
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static string temporaryCachePath { get { return Folder("cache"); } }
+        public static string persistentDataPath { get { return Folder("data"); } }
+
+        static string Folder(string name)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "game-" + Environment.ProcessId, name);
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public static void OpenURL(string url)
+        {
+            Engine.Log(LogType.Log, "[device] open URL " + url);
+            URLOpened?.Invoke(url);
+        }
+
+        public static void Quit() { Engine.Quit(); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+        public static float dpi { get; set; } = 420f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SystemInfo
+    {
+        public static string operatingSystem { get { return "Android OS 11 / API-30"; } }
+        public static string deviceModel { get { return "Stand-in device"; } }
+        public static string deviceUniqueIdentifier { get { return "00000000-0000-0000-0000-000000000000"; } }
+    }
+}

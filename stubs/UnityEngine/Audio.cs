@@ -1,0 +1,62 @@
+// Stand-in for Unity's audio: a source plays its clip for the clip's length; nothing is heard.
+namespace UnityEngine
+{
+    public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; } = 1f;
+        public int samples { get; internal set; }
+        public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool mute;
+        public bool loop;
+        public bool playOnAwake = true;
+        float startedAt = -1f;
+        bool paused;
+        float pausedAt;
+
+        public float time { get { return startedAt < 0f ? 0f : (paused ? pausedAt : Time.unscaledTime) - startedAt; } }
+        public bool isPlaying
+        {
+            get { return startedAt >= 0f && !paused && clip != null && (loop || time < clip.length); }
+        }
+
+        public void Play()
+        {
+            startedAt = Time.unscaledTime;
+            paused = false;
+            Engine.Log(LogType.Log, "[audio] play " + (clip != null ? clip.name : "nothing") + (mute || AudioListener.volume == 0f ? " (muted)" : ""));
+        }
+        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
+        public void PlayOneShot(AudioClip oneShot, float volumeScale)
+        {
+            if (oneShot != null && !mute && AudioListener.volume > 0f) Engine.Log(LogType.Log, "[audio] " + oneShot.name);
+        }
+        public void Pause()
+        {
+            if (!isPlaying) return;
+            paused = true;
+            pausedAt = Time.unscaledTime;
+        }
+        public void UnPause()
+        {
+            if (!paused) return;
+            startedAt += Time.unscaledTime - pausedAt;
+            paused = false;
+        }
+        public void Stop() { startedAt = -1f; paused = false; }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume = 1f;
+        public static bool pause;
+    }
+}

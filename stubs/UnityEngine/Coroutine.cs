@@ -1,0 +1,134 @@
+// Stand-in for UnityEngine's coroutines and yield instructions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator root;
+        internal string methodName;
+        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        object waiting;
+        float resumeAt;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            root = routine;
+            stack.Push(routine);
+        }
+
+        internal void Stop()
+        {
+            done = true;
+            owner.coroutines.Remove(this);
+        }
+
+        internal bool WaitsForEndOfFrame { get { return waiting is WaitForEndOfFrame; } }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            switch (waiting)
+            {
+                case null: return !endOfFrame;
+                case WaitForEndOfFrame _: return endOfFrame;
+                case WaitForSeconds _: return !endOfFrame && Time.time >= resumeAt;
+                case WaitForSecondsRealtime _: return !endOfFrame && Time.realtimeSinceStartup >= resumeAt;
+                case AsyncOperation op: return !endOfFrame && op.isDone;
+                case Coroutine c: return !endOfFrame && c.done;
+                case CustomYieldInstruction y: return !endOfFrame && !y.keepWaiting;
+                default: return !endOfFrame;
+            }
+        }
+
+        internal void Advance()
+        {
+            while (!done && stack.Count > 0)
+            {
+                var top = stack.Peek();
+                bool moved;
+                try { moved = top.MoveNext(); }
+                catch (Exception ex)
+                {
+                    Debug.LogException(ex);
+                    Stop();
+                    return;
+                }
+                if (done) return;
+                if (!moved)
+                {
+                    stack.Pop();
+                    continue;
+                }
+                var current = top.Current;
+                if (current is IEnumerator nested && !(current is CustomYieldInstruction))
+                {
+                    stack.Push(nested);
+                    continue;
+                }
+                waiting = current;
+                if (current is WaitForSeconds w) resumeAt = Time.time + w.seconds;
+                if (current is WaitForSecondsRealtime r) resumeAt = Time.realtimeSinceStartup + r.waitTime;
+                return;
+            }
+            if (!done) Stop();
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime;
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting { get { return false; } }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting { get { return !predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting { get { return predicate(); } }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
+}

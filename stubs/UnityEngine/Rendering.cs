@@ -1,0 +1,206 @@
+// Stand-in for Unity's rendering components: nothing is drawn; a renderer is visible while enabled and active.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+        public static int PropertyToID(string name) { return name.GetHashCode(); }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; set; }
+        public Rect rect { get; set; }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public int renderQueue = -1;
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        readonly HashSet<string> keywords = new HashSet<string>();
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source)
+        {
+            shader = source.shader;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            renderQueue = source.renderQueue;
+            floats = new Dictionary<string, float>(source.floats);
+            colors = new Dictionary<string, Color>(source.colors);
+            keywords = new HashSet<string>(source.keywords);
+            name = source.name;
+        }
+
+        public void SetFloat(string property, float value) { floats[property] = value; }
+        public float GetFloat(string property) { return floats.TryGetValue(property, out var v) ? v : 0f; }
+        public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
+        public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out var v) ? v : default(Color); }
+        public bool HasProperty(string property) { return property == "_Color" || floats.ContainsKey(property) || colors.ContainsKey(property); }
+        public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
+        [NonSerialized] Material instance;
+        public Material material
+        {
+            get
+            {
+                if (instance == null) instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
+                return instance;
+            }
+            set { instance = value; }
+        }
+        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public int sortingOrder;
+        public Vector3 localSize = Vector3.one;
+        public Bounds bounds { get { return Physics.WorldBounds(transform, Vector3.zero, localSize); } }
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX, flipY;
+    }
+    public class TrailRenderer : Renderer
+    {
+        public float time = 5f;
+        public bool emitting = true;
+        public void Clear() { }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Vector2[] uv = new Vector2[0];
+    }
+
+    public class MeshFilter : Component
+    {
+        public Mesh mesh;
+        public Mesh sharedMesh;
+    }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public Color color = Color.white;
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return FindObjectOfType<Camera>(); } }
+        public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public Color backgroundColor = Color.black;
+
+        float HalfHeight(float depth)
+        {
+            return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float h = HalfHeight(p.z), w = h * Screen.width / Screen.height;
+            var local = new Vector3((p.x / Screen.width * 2f - 1f) * w, (p.y / Screen.height * 2f - 1f) * h, p.z);
+            return transform.TransformPoint(local);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            var local = transform.InverseTransformPoint(world);
+            float h = HalfHeight(local.z), w = h * Screen.width / Screen.height;
+            return new Vector3((local.x / w + 1f) * 0.5f * Screen.width, (local.y / h + 1f) * 0.5f * Screen.height, local.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
+            var far = ScreenToWorldPoint(new Vector3(p.x, p.y, 1f));
+            return new Ray(transform.position, far - transform.position);
+        }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+        public float scaleFactor = 1f;
+    }
+
+    public static class RenderSettings
+    {
+        public static bool fog;
+        public static Color fogColor;
+        public static float fogStartDistance;
+        public static float fogEndDistance = 300f;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+        public bool playOnAwake = true;
+        public void Play() { isPlaying = true; }
+        public void Play(bool withChildren) { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+        public void Stop(bool withChildren) { isPlaying = false; }
+        public void Clear() { }
+        public void Clear(bool withChildren) { }
+        public void Emit(int count) { }
+    }
+
+    public class Animator : Behaviour
+    {
+        public string lastTrigger;
+        public void SetTrigger(string name) { lastTrigger = name; }
+    }
+
+    public class GUIStyle
+    {
+        public int fontSize;
+        public GUIStyleState normal = new GUIStyleState();
+    }
+
+    public class GUIStyleState
+    {
+        public Color textColor;
+    }
+}
+
+namespace UnityEngine
+{
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.Resources: prefabs the host registered, and the data files shipped in Resources/ folders.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        public static Object Load(string path)
+        {
+            if (Engine.prefabs.TryGetValue(path, out var asset)) return asset;
+            foreach (var ext in new[] { ".json", ".txt", "" })
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+                if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
+        public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public class TextAsset : Object
+    {
+        readonly string content;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { content = text; }
+        public string text { get { return content; } }
+        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
+    }
+}

@@ -1,0 +1,91 @@
+// Stand-in for UnityEngine.SceneManagement: a scene is the builder the host registered under its name.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal readonly int handle;
+        internal Scene(int handle) { this.handle = handle; }
+        public string name { get { return SceneManager.NameOf(handle); } }
+        public bool isLoaded { get { return SceneManager.loaded.ContainsKey(handle); } }
+        public int buildIndex { get { return handle - 1; } }
+        public int rootCount { get { return GetRootGameObjects().Length; } }
+        public GameObject[] GetRootGameObjects()
+        {
+            int h = handle;
+            return GameObject.live.Where(g => !g.isAsset && g.transform.parent == null && g.sceneHandle == h).ToArray();
+        }
+    }
+
+    public static class SceneManager
+    {
+        internal static readonly Dictionary<int, string> loaded = new Dictionary<int, string> { { 1, "Main" } };
+        static int nextHandle = 2;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCount { get { return loaded.Count; } }
+        public static Scene GetActiveScene() { return new Scene(1); }
+        public static Scene GetSceneAt(int index) { return new Scene(loaded.Keys.ElementAt(index)); }
+        internal static string NameOf(int handle) { return loaded.TryGetValue(handle, out var n) ? n : null; }
+
+        internal static void Reset()
+        {
+            loaded.Clear();
+            loaded[1] = "Main";
+            nextHandle = 2;
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            if (!Engine.scenes.TryGetValue(sceneName, out var build))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            var op = new AsyncOperation();
+            Engine.NextFrame(() =>
+            {
+                if (mode == LoadSceneMode.Single)
+                    foreach (var go in GameObject.live.ToArray())
+                        if (!go.isAsset && !go.keepOnLoad && go.transform.parent == null) Object.Destroy(go);
+                int handle = nextHandle++;
+                loaded[handle] = sceneName;
+                int previous = Engine.CurrentSceneHandle;
+                Engine.CurrentSceneHandle = handle;
+                try { build(); }
+                finally { Engine.CurrentSceneHandle = previous; }
+                Time.LevelLoaded();
+                sceneLoaded?.Invoke(new Scene(handle), mode);
+                op.Complete();
+            });
+            return op;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            var op = new AsyncOperation();
+            int handle = loaded.FirstOrDefault(p => p.Value == sceneName).Key;
+            if (handle == 0) return null;
+            foreach (var go in new Scene(handle).GetRootGameObjects()) Object.Destroy(go);
+            loaded.Remove(handle);
+            Engine.NextFrame(() =>
+            {
+                sceneUnloaded?.Invoke(new Scene(handle));
+                op.Complete();
+            });
+            return op;
+        }
+    }
+}
