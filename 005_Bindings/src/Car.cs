@@ -153,8 +153,8 @@ public class Car : MonoBehaviour {
 		go.SetActive(true);
 	}
 
-	public void Disable(bool disableGameObject = true) {
-		if (disableGameObject) {
+	public void Disable(bool forceReset = true) {
+		if (forceReset) {
 			go.SetActive(false);
 		}
 		DisableSkidmarks();
@@ -399,17 +399,17 @@ public class Car : MonoBehaviour {
 	private float[] speedMiltiplierByIndex = new float[] { 8f, 9f, 10f, 11f, 50f };
 	/// <summary>
 	/// A disabled car is always snapped into place. Indexes 0 to 3 use 8 to 11, index 4 and above
-	/// use 50, and faster doubles the value.
+	/// use 50, and fast doubles the value.
 	/// </summary>
-	public void SetInQueue(Vector3 pos, Quaternion rot, int indexInQueue, bool force = false, bool faster = false) {
+	public void SetInQueue(Vector3 pos, Quaternion rot, int indexInQueue, bool firstCar = false, bool fast = false) {
 		if (!enabled) {
-			force = true;
+			firstCar = true;
 		}
 		float factor = speedMiltiplierByIndex[speedMiltiplierByIndex.Length - 1];
 		if (indexInQueue < speedMiltiplierByIndex.Length) {
 			factor = speedMiltiplierByIndex[indexInQueue];
 		}
-		if (faster) {
+		if (fast) {
 			factor *= 2f;
 		}
 		lerpToQueueSpeedFactorMultiplier = factor;
@@ -422,7 +422,7 @@ public class Car : MonoBehaviour {
 		EnableStopLights();
 		carParent.localRotation = ident;
 		body.localRotation = bodyIdent;
-		if (force) {
+		if (firstCar) {
 			trans.position = pos;
 			trans.rotation = rot;
 		}

@@ -121,7 +121,7 @@ public class Coin : MonoBehaviour
         used = true;
     }
 
-    public void PickUp(int carMultiplier)
+    public void PickUp(int carMultiplier = 1)
     {
         // Collider off first so one coin cannot be picked up twice by overlapping cars.
         coll.enabled = false;

@@ -61,14 +61,14 @@ public class CrosspromoController : MonoBehaviour {
         // cleared when a non-promo board appears.
         if (showCrosspromo && !cpIsShown && this.IsBoardWithCrosspromo(BoardManager.Instance.CurrentBoard) ) {
             cpIsShown = true;
-            LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.BottomRight, currentPositions);
+            LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.bottomRight, currentPositions);
         }
     }
 
     void TestInEditor() {
         if (this.IsBoardWithCrosspromo(BoardManager.Instance.CurrentBoard) && !cpIsShown) {
             cpIsShown = true;
-            LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.BottomRight, currentPositions);
+            LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.bottomRight, currentPositions);
         }
     }
 
@@ -113,7 +113,7 @@ public class CrosspromoController : MonoBehaviour {
             }
             else if (!cpIsShown) {
                 cpIsShown = true;
-                LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.BottomRight, currentPositions);
+                LanteraVideoAd.Instance.ShowLanteraVideoAd(VideoSize.Size256x384, VideoAnchorPosition.bottomRight, currentPositions);
             }
         }
     }

@@ -124,6 +124,8 @@ public class GameManager : MonoBehaviour {
 	}
 
 	public void GameOver(Vector3 pos, FallingBall ball) {
+		gameOverPos = pos;
+		GameOver();
 	}
 	/// <summary>
 	/// Ignored once the level is already won or lost, so loss effects and the continue popup fire

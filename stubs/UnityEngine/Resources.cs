@@ -30,3 +30,14 @@ namespace UnityEngine
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
     }
 }
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        public static string ToJson(object obj)
+        {
+            return System.Text.Json.JsonSerializer.Serialize(obj, obj.GetType(), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+        }
+    }
+}

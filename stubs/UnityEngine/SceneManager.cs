@@ -12,6 +12,8 @@ namespace UnityEngine.SceneManagement
         internal readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
         public string name { get { return SceneManager.NameOf(handle); } }
+        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
+        public bool IsValid() { return handle > 0; }
         public bool isLoaded { get { return SceneManager.loaded.ContainsKey(handle); } }
         public int buildIndex { get { return handle - 1; } }
         public int rootCount { get { return GetRootGameObjects().Length; } }

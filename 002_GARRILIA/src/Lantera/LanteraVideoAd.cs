@@ -201,8 +201,7 @@ namespace Lantera
 
         void SetSize(VideoSize size)
         {
-            videoTexture.GetComponent<RectTransform>().sizeDelta = new Vector2(videoTexture.GetComponent<RectTransform>().sizeDelta.x, (int)size);
-            container.sizeDelta = new Vector2((int)size + 2 * margin, (int)size + 2 * margin + titleSectionHeight);
+            SetSize(new Vector2(size.width, size.height));
         }
 
         //Custom size:

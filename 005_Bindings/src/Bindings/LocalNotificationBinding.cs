@@ -30,8 +30,8 @@ namespace Bindings
         {
             if (paused)
             {
-                // Needs PM.Instance to exist already, or this throws when the app is paused.
-                PM.Instance.RegisterNotification();
+                // Needs CrossRoad.PM.Instance to exist already, or this throws when the app is paused.
+                CrossRoad.PM.Instance.RegisterNotification();
             }
             else
             {

@@ -1,0 +1,10 @@
+public enum PMGameState
+{
+	Playing,
+	InAd,
+	WAITING,
+	Menu,
+	PlayGame,
+	MainMenu,
+	Board
+}

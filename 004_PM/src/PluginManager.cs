@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
+using Valtanix.Native;
+
+/// <summary>
+/// The game's entry to the plugins: readiness, the parameters from the PluginsConfig data file, the
+/// game state, ads, store, notifications and game services.
+/// </summary>
+public static class PluginManager
+{
+	public static bool IsPluginManagerReady { get; private set; }
+	public static event Action PluginManagerIsReadyEvent;
+
+	public static event Action VideoWatchedWithSuccessEvent;
+	public static event Action FailWhileWathchingVideoEvent;
+	public static event Action VideoWatchingCancelledEvent;
+	public static event Action<string> InterstitialDisplayedEvent;
+	public static event Action<string> InterstitialClickedEvent;
+
+	public static event Action LoginInGCSuccessfullEvent;
+	public static event Action LoginInGCFailEvent;
+	public static event Action LoggedOutGC;
+
+	public static readonly InappStore Store = new InappStore();
+
+	static readonly Dictionary<string, string> remoteParameters = new Dictionary<string, string>();
+	static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
+	static readonly Dictionary<string, string> localParameters = new Dictionary<string, string>();
+	static bool inReview;
+	static PMGameState gameState = PMGameState.MainMenu;
+
+	/// <summary>
+	/// Reads PluginsConfig and turns ready; a second call does nothing.
+	/// </summary>
+	public static void StartPluginManager()
+	{
+		if (IsPluginManagerReady) return;
+		var config = Resources.Load<TextAsset>(PM.Constants.pluginsConfigName);
+		using (var doc = JsonDocument.Parse(config.text))
+		{
+			var root = doc.RootElement;
+			inReview = root.GetProperty("review").GetBoolean();
+			Read(root, "remote", remoteParameters);
+			Read(root, "parameters", parameters);
+			Read(root, "local", localParameters);
+		}
+		IsPluginManagerReady = true;
+		if (PluginManagerIsReadyEvent != null) PluginManagerIsReadyEvent();
+	}
+
+	static void Read(JsonElement root, string section, Dictionary<string, string> into)
+	{
+		into.Clear();
+		foreach (var p in root.GetProperty(section).EnumerateObject()) into[p.Name] = p.Value.GetString();
+	}
+
+	/// <summary>
+	/// Clears what a run of the game left in the plugins, so the next start reads its config anew.
+	/// </summary>
+	public static void Reset()
+	{
+		IsPluginManagerReady = false;
+		PluginManagerIsReadyEvent = null;
+		VideoWatchedWithSuccessEvent = null;
+		FailWhileWathchingVideoEvent = null;
+		VideoWatchingCancelledEvent = null;
+		InterstitialDisplayedEvent = null;
+		InterstitialClickedEvent = null;
+		LoginInGCSuccessfullEvent = null;
+		LoginInGCFailEvent = null;
+		LoggedOutGC = null;
+		Store.Reset();
+		gameState = PMGameState.MainMenu;
+	}
+
+	static string Lookup(Dictionary<string, string> from, string key)
+	{
+		string value;
+		return from.TryGetValue(key, out value) ? value : null;
+	}
+
+	public static string GetRemoteParameter(string key) { return Lookup(remoteParameters, key); }
+	public static string GetParameter(string key) { return Lookup(parameters, key); }
+	public static string GetLocalParameter(string key) { return Lookup(localParameters, key); }
+	public static bool IsInReview() { return inReview; }
+
+	public static void SetGameState(PMGameState state) { gameState = state; }
+	public static PMGameState GetGameState() { return gameState; }
+
+	public static void BlockAllAds() { }
+	public static void BlockAdsAfterBuyingInapp() { }
+	public static void UnlockAllAds() { }
+	public static void ShowBanner() { }
+	public static void HideBanner() { }
+	public static void ShowCachedAdWithVariant(string variant) { }
+	public static void CacheAdWithVariant(string variant) { }
+	public static bool IsAnyVideoAdAvaileable(string variant, bool cacheIfNot) { return false; }
+	public static void ShowVideoForCoin(string variant, bool cacheNext) { }
+	public static void ShowPopup(string title, string message, string button) { }
+
+	public static void RegisterPush() { }
+	public static void ScheduleGameNotification(string message, DateTime when) { }
+	public static void ClearGameNotifications() { }
+
+	public static bool GameCenterIsSignedIn() { return false; }
+	public static void GameCenterLogIn() { }
+	public static void GameCenterLogOut() { }
+	public static string GetGameCenterPlayerName() { return null; }
+	public static void DeleteGame(string name) { }
+
+	public static void DisplayAppInStore(string appId) { }
+
+	/// <summary>
+	/// The in-app store the game buys and restores through.
+	/// </summary>
+	public class InappStore
+	{
+		public event Action InitPurchasesSucceeded;
+		public event Action InitPurchasesFailed;
+		public event Action RestorePurchasesSucceeded;
+		public event Action RestorePurchasesFailed;
+		public event Action<string, IPurchaseArgs> PurchaseSucceeded;
+		public event Action<string> PurchaseFailed;
+
+		internal void Reset()
+		{
+			InitPurchasesSucceeded = null;
+			InitPurchasesFailed = null;
+			RestorePurchasesSucceeded = null;
+			RestorePurchasesFailed = null;
+			PurchaseSucceeded = null;
+			PurchaseFailed = null;
+		}
+
+		public void InitInapps(string[] ids) { }
+		public void BuyInapp(string id) { }
+		public void RestoreInapps() { }
+		public string GetInappFormattedPrice(string id) { return null; }
+	}
+}
