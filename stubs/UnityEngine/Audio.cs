@@ -32,12 +32,6 @@ namespace UnityEngine
         {
             startedAt = Time.unscaledTime;
             paused = false;
-            Engine.Log(LogType.Log, "[audio] play " + (clip != null ? clip.name : "nothing") + (mute || AudioListener.volume == 0f ? " (muted)" : ""));
-        }
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (oneShot != null && !mute && AudioListener.volume > 0f) Engine.Log(LogType.Log, "[audio] " + oneShot.name);
         }
         public void Pause()
         {

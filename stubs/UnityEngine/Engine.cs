@@ -12,6 +12,7 @@ namespace UnityEngine
         public static event Action<LogType, string> LogWritten;
         internal static bool BuildingAssets;
         internal static int CurrentSceneHandle = 1;
+        internal static int pendingIO;
         static readonly List<KeyValuePair<float, Object>> pendingDestroy = new List<KeyValuePair<float, Object>>();
         static readonly Queue<Action> nextFrame = new Queue<Action>();
         internal static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
@@ -74,6 +75,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
+            if (pendingIO > 0) System.Threading.SpinWait.SpinUntil(() => pendingIO == 0, 200);
             Action[] actions;
             lock (nextFrame) { actions = nextFrame.ToArray(); nextFrame.Clear(); }
             foreach (var a in actions) Safe(a);

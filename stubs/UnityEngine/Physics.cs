@@ -49,6 +49,8 @@ namespace UnityEngine
         }
     }
 
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -57,12 +59,19 @@ namespace UnityEngine
         public bool useGravity = true;
         public float mass = 1f;
 
-        public void AddForce(Vector3 force) { velocity += force / mass; }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            Vector3 d = transform.position - explosionPosition;
-            float falloff = explosionRadius > 0f ? Mathf.Clamp01(1f - d.magnitude / explosionRadius) : 1f;
-            AddForce(d.normalized * explosionForce * falloff);
+            bool massless = mode == ForceMode.VelocityChange || mode == ForceMode.Acceleration;
+            bool impulse = mode == ForceMode.Impulse || mode == ForceMode.VelocityChange;
+            velocity += force * (massless ? 1f : 1f / mass) * (impulse ? 1f : Time.fixedDeltaTime);
+        }
+
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
+        {
+            Vector3 d = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
+            if (explosionRadius > 0f && (transform.position - explosionPosition).magnitude > explosionRadius) return;
+            float falloff = explosionRadius > 0f ? 1f - (transform.position - explosionPosition).magnitude / explosionRadius : 1f;
+            AddForce(d.normalized * explosionForce * falloff, mode);
         }
     }
 

@@ -31,6 +31,8 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         readonly HashSet<string> keywords = new HashSet<string>();
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+        readonly Dictionary<string, string> tags = new Dictionary<string, string>();
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
@@ -42,6 +44,8 @@ namespace UnityEngine
             floats = new Dictionary<string, float>(source.floats);
             colors = new Dictionary<string, Color>(source.colors);
             keywords = new HashSet<string>(source.keywords);
+            textures = new Dictionary<string, Texture>(source.textures);
+            tags = new Dictionary<string, string>(source.tags);
             name = source.name;
         }
 
@@ -50,6 +54,12 @@ namespace UnityEngine
         public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
         public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out var v) ? v : default(Color); }
         public bool HasProperty(string property) { return property == "_Color" || floats.ContainsKey(property) || colors.ContainsKey(property); }
+        public void SetInt(string property, int value) { SetFloat(property, value); }
+        public int GetInt(string property) { return (int)GetFloat(property); }
+        public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else textures[property] = value; }
+        public Texture GetTexture(string property) { return property == "_MainTex" ? mainTexture : textures.TryGetValue(property, out var t) ? t : null; }
+        public void SetOverrideTag(string tag, string value) { tags[tag] = value; }
+        public string GetTag(string tag, bool searchFallbacks) { return tags.TryGetValue(tag, out var v) ? v : ""; }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
         public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
@@ -58,23 +68,33 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material sharedMaterial;
-        public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
-        [NonSerialized] Material instance;
-        public Material material
-        {
-            get
-            {
-                if (instance == null) instance = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
-                return instance;
-            }
-            set { instance = value; }
-        }
-        public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public int sortingOrder;
         public Vector3 localSize = Vector3.one;
+        [SerializeField] Material[] m_Materials = new Material[1];
+        [NonSerialized] bool instanced;
+
+        public Material sharedMaterial { get { return m_Materials.Length > 0 ? m_Materials[0] : null; } set { m_Materials = new[] { value }; } }
+        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); } }
+        public Material material
+        {
+            get { Instance(); return m_Materials[0]; }
+            set { sharedMaterial = value; instanced = true; }
+        }
+        public Material[] materials
+        {
+            get { Instance(); return (Material[])m_Materials.Clone(); }
+            set { m_Materials = (Material[])value.Clone(); instanced = true; }
+        }
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
         public Bounds bounds { get { return Physics.WorldBounds(transform, Vector3.zero, localSize); } }
+
+        void Instance()
+        {
+            if (instanced) return;
+            instanced = true;
+            for (int i = 0; i < m_Materials.Length; i++)
+                m_Materials[i] = m_Materials[i] != null ? new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" } : new Material((Shader)null);
+        }
     }
 
     public class MeshRenderer : Renderer { }
@@ -104,10 +124,30 @@ namespace UnityEngine
         public Mesh sharedMesh;
     }
 
+    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+    public struct CharacterInfo
+    {
+        public int advance;
+    }
+
+    public class Font : Object
+    {
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
+        {
+            info = new CharacterInfo { advance = Mathf.RoundToInt((size == 0 ? 16 : size) * (char.IsWhiteSpace(ch) ? 0.3f : 0.6f)) };
+            return true;
+        }
+    }
+
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
+        public Font font;
+        public int fontSize;
+        public FontStyle fontStyle;
+        public float characterSize = 1f;
     }
 
     public class Camera : Behaviour
@@ -203,4 +243,9 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
 }

@@ -74,6 +74,7 @@ namespace UnityEngine.Networking
                 if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value)) message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
             if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
+            Interlocked.Increment(ref Engine.pendingIO);
             Task.Run(() => Send(message));
             return operation;
         }
@@ -104,6 +105,7 @@ namespace UnityEngine.Networking
                 failure = "Cannot connect to destination host";
             }
             Engine.NextFrame(() => Finish(code, body, failure, network));
+            Interlocked.Decrement(ref Engine.pendingIO);
         }
 
         void Finish(long code, byte[] body, string failure, bool network)

@@ -1,0 +1,83 @@
+// Stand-in for UnityEngine.UI (Graphic, Text, Image, RawImage, Selectable, Button), CanvasGroup and UnityEvent:
+// values are kept, listeners are called; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public class UnityEvent
+    {
+        [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+        public void RemoveAllListeners() { listeners.Clear(); }
+        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+    }
+}
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public Sprite sprite;
+        public Type type;
+        [SerializeField] float m_FillAmount = 1f;
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public class Selectable : Behaviour
+    {
+        public bool interactable = true;
+
+        public bool IsInteractable()
+        {
+            if (!interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var g in t.GetComponents<CanvasGroup>())
+                    if (!g.interactable) return false;
+            return true;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        [NonSerialized] ButtonClickedEvent clicked = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get { return clicked; } set { clicked = value; } }
+    }
+}
