@@ -56,6 +56,14 @@ namespace UnityEngine
 
         public static void NextFrame(Action action) { lock (nextFrame) nextFrame.Enqueue(action); }
 
+        internal static void After(float realSeconds, Action action)
+        {
+            float at = Time.realtimeSinceStartup + realSeconds;
+            Action check = null;
+            check = () => { if (Time.realtimeSinceStartup >= at) action(); else NextFrame(check); };
+            NextFrame(check);
+        }
+
         public static void UnitySendMessage(string objectName, string methodName, string message)
         {
             NextFrame(() =>

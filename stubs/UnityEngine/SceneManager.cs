@@ -28,6 +28,7 @@ namespace UnityEngine.SceneManagement
     {
         internal static readonly Dictionary<int, string> loaded = new Dictionary<int, string> { { 1, "Main" } };
         static int nextHandle = 2;
+        const float LoadTime = 0.5f;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
@@ -57,7 +58,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            Engine.NextFrame(() =>
+            Engine.After(LoadTime, () =>
             {
                 if (mode == LoadSceneMode.Single)
                     foreach (var go in GameObject.live.ToArray())
