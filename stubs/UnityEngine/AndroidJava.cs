@@ -7,18 +7,18 @@ using System.Reflection;
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Class)]
-    public sealed class JavaClassAttribute : Attribute
+    public sealed partial class JavaClassAttribute : Attribute
     {
         public readonly string Name;
         public JavaClassAttribute(string name) { Name = name; }
     }
 
-    public class AndroidJavaException : Exception
+    public partial class AndroidJavaException : Exception
     {
         public AndroidJavaException(string message) : base(message) { }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public partial class AndroidJavaObject : IDisposable
     {
         internal readonly Type type;
         internal readonly object target;
@@ -83,7 +83,7 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
+    public partial class AndroidJavaClass : AndroidJavaObject
     {
         public AndroidJavaClass(string className) : base(Find(className), null) { }
     }

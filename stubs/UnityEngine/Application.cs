@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
-    public static class Application
+    public static partial class Application
     {
         public static event Action<string> URLOpened;
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
@@ -40,7 +40,7 @@ namespace UnityEngine
         public static void Quit() { Engine.Quit(); }
     }
 
-    public static class Screen
+    public static partial class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
@@ -53,7 +53,7 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
-    public static class SystemInfo
+    public static partial class SystemInfo
     {
         public static string operatingSystem { get { return "Android OS 11 / API-30"; } }
         public static string deviceModel { get { return "Stand-in device"; } }

@@ -3,14 +3,14 @@ namespace UnityEngine
 {
     public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
 
-    public class AudioClip : Object
+    public partial class AudioClip : Object
     {
         public float length { get; internal set; } = 1f;
         public int samples { get; internal set; }
         public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
     }
 
-    public class AudioSource : Behaviour
+    public partial class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
@@ -48,7 +48,7 @@ namespace UnityEngine
         public void Stop() { startedAt = -1f; paused = false; }
     }
 
-    public static class AudioListener
+    public static partial class AudioListener
     {
         public static float volume = 1f;
         public static bool pause;

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Component : Object
+    public partial class Component : Object
     {
         [NonSerialized] internal GameObject gameObjectValue;
 
@@ -31,7 +31,7 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, value, options); }
     }
 
-    public class Behaviour : Component
+    public partial class Behaviour : Component
     {
         [SerializeField] bool m_Enabled = true;
 
@@ -52,7 +52,7 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return m_Enabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 
-    public class MonoBehaviour : Behaviour
+    public partial class MonoBehaviour : Behaviour
     {
         internal static readonly List<MonoBehaviour> all = new List<MonoBehaviour>();
         [NonSerialized] internal bool awoken;

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    public static class Debug
+    public static partial class Debug
     {
         public static bool isDebugBuild { get { return false; } }
 

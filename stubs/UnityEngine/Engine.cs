@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class Engine
+    public static partial class Engine
     {
         public const float FrameTime = 1f / 60f;
         public static event Action<LogType, string> LogWritten;

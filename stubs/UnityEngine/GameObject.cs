@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class GameObject : Object
+    public partial class GameObject : Object
     {
         internal static readonly List<GameObject> live = new List<GameObject>();
         internal readonly List<Component> components = new List<Component>();

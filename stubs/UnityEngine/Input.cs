@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-    public struct Touch
+    public partial struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
@@ -22,7 +22,7 @@ namespace UnityEngine
         Mouse0 = 323
     }
 
-    public static class Input
+    public static partial class Input
     {
         static bool pointerDown, pressedThisFrame, releasedThisFrame;
         static Vector2 pointer, lastPointer;

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class Object
+    public partial class Object
     {
         static int nextId = 1;
         readonly int instanceId = nextId++;

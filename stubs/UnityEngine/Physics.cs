@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Behaviour
+    public partial class Collider : Behaviour
     {
         public bool isTrigger;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
@@ -15,7 +15,7 @@ namespace UnityEngine
         public Bounds bounds { get { return Physics.WorldBounds(transform, LocalCenter, LocalSize); } }
     }
 
-    public class BoxCollider : Collider
+    public partial class BoxCollider : Collider
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
@@ -23,7 +23,7 @@ namespace UnityEngine
         internal override Vector3 LocalSize { get { return size; } }
     }
 
-    public class SphereCollider : Collider
+    public partial class SphereCollider : Collider
     {
         public Vector3 center;
         public float radius = 0.5f;
@@ -31,7 +31,7 @@ namespace UnityEngine
         internal override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
     }
 
-    public class CapsuleCollider : Collider
+    public partial class CapsuleCollider : Collider
     {
         public Vector3 center;
         public float radius = 0.5f;
@@ -51,7 +51,7 @@ namespace UnityEngine
 
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
-    public class Rigidbody : Component
+    public partial class Rigidbody : Component
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
@@ -75,7 +75,7 @@ namespace UnityEngine
         }
     }
 
-    public class Collision
+    public partial class Collision
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
@@ -83,7 +83,7 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
-    public struct Ray
+    public partial struct Ray
     {
         public Vector3 origin;
         public Vector3 direction;
@@ -91,7 +91,7 @@ namespace UnityEngine
         public Vector3 GetPoint(float distance) { return origin + direction * distance; }
     }
 
-    public struct RaycastHit
+    public partial struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
@@ -99,7 +99,7 @@ namespace UnityEngine
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
-    public static class Physics
+    public static partial class Physics
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<(Object, Object)> touching = new HashSet<(Object, Object)>();

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
 
-    public class Rigidbody2D : Component
+    public partial class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public float angularVelocity;
@@ -16,7 +16,7 @@ namespace UnityEngine
         public void AddForce(Vector2 force) { velocity += force; }
     }
 
-    public class Collider2D : Behaviour
+    public partial class Collider2D : Behaviour
     {
         public bool isTrigger;
         public Vector2 offset;
@@ -25,19 +25,19 @@ namespace UnityEngine
         public Bounds bounds { get { return Physics.WorldBounds(transform, offset, new Vector3(LocalSize.x, LocalSize.y, 0f)); } }
     }
 
-    public class BoxCollider2D : Collider2D
+    public partial class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
         internal override Vector2 LocalSize { get { return size; } }
     }
 
-    public class CircleCollider2D : Collider2D
+    public partial class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
         internal override Vector2 LocalSize { get { return Vector2.one * radius * 2f; } }
     }
 
-    public class Collision2D
+    public partial class Collision2D
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
@@ -45,14 +45,14 @@ namespace UnityEngine
         public Transform transform { get { return collider.transform; } }
     }
 
-    public struct RaycastHit2D
+    public partial struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
-    public static class Physics2D
+    public static partial class Physics2D
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);
 

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class PlayerPrefs
+    public static partial class PlayerPrefs
     {
         static readonly Dictionary<string, string> values = new Dictionary<string, string>();
         static string file;

@@ -4,25 +4,25 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Shader : Object
+    public partial class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
         public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
-    public class Texture : Object
+    public partial class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
     }
 
-    public class Sprite : Object
+    public partial class Sprite : Object
     {
         public Texture2D texture { get; set; }
         public Rect rect { get; set; }
     }
 
-    public class Material : Object
+    public partial class Material : Object
     {
         public Shader shader;
         public Color color = Color.white;
@@ -65,7 +65,7 @@ namespace UnityEngine
         public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
-    public class Renderer : Component
+    public partial class Renderer : Component
     {
         public bool enabled = true;
         public int sortingOrder;
@@ -97,28 +97,28 @@ namespace UnityEngine
         }
     }
 
-    public class MeshRenderer : Renderer { }
-    public class SpriteRenderer : Renderer
+    public partial class MeshRenderer : Renderer { }
+    public partial class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX, flipY;
     }
-    public class TrailRenderer : Renderer
+    public partial class TrailRenderer : Renderer
     {
         public float time = 5f;
         public bool emitting = true;
         public void Clear() { }
     }
 
-    public class Mesh : Object
+    public partial class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Vector2[] uv = new Vector2[0];
     }
 
-    public class MeshFilter : Component
+    public partial class MeshFilter : Component
     {
         public Mesh mesh;
         public Mesh sharedMesh;
@@ -126,12 +126,12 @@ namespace UnityEngine
 
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
-    public struct CharacterInfo
+    public partial struct CharacterInfo
     {
         public int advance;
     }
 
-    public class Font : Object
+    public partial class Font : Object
     {
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style)
         {
@@ -140,7 +140,7 @@ namespace UnityEngine
         }
     }
 
-    public class TextMesh : Component
+    public partial class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
@@ -150,7 +150,7 @@ namespace UnityEngine
         public float characterSize = 1f;
     }
 
-    public class Camera : Behaviour
+    public partial class Camera : Behaviour
     {
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
         public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
@@ -190,7 +190,7 @@ namespace UnityEngine
 
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
-    public class Canvas : Behaviour
+    public partial class Canvas : Behaviour
     {
         public RenderMode renderMode;
         public Camera worldCamera;
@@ -198,7 +198,7 @@ namespace UnityEngine
         public float scaleFactor = 1f;
     }
 
-    public static class RenderSettings
+    public static partial class RenderSettings
     {
         public static bool fog;
         public static Color fogColor;
@@ -206,7 +206,7 @@ namespace UnityEngine
         public static float fogEndDistance = 300f;
     }
 
-    public class ParticleSystem : Component
+    public partial class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
         public bool playOnAwake = true;
@@ -219,19 +219,19 @@ namespace UnityEngine
         public void Emit(int count) { }
     }
 
-    public class Animator : Behaviour
+    public partial class Animator : Behaviour
     {
         public string lastTrigger;
         public void SetTrigger(string name) { lastTrigger = name; }
     }
 
-    public class GUIStyle
+    public partial class GUIStyle
     {
         public int fontSize;
         public GUIStyleState normal = new GUIStyleState();
     }
 
-    public class GUIStyleState
+    public partial class GUIStyleState
     {
         public Color textColor;
     }
@@ -239,7 +239,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public class Texture2D : Texture
+    public partial class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }

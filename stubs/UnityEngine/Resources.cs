@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public static class Resources
+    public static partial class Resources
     {
         public static Object Load(string path)
         {
@@ -21,7 +21,7 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
-    public class TextAsset : Object
+    public partial class TextAsset : Object
     {
         readonly string content;
         public TextAsset() : this("") { }
@@ -33,7 +33,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public static class JsonUtility
+    public static partial class JsonUtility
     {
         public static string ToJson(object obj)
         {

@@ -7,7 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public struct Scene
+    public partial struct Scene
     {
         internal readonly int handle;
         internal Scene(int handle) { this.handle = handle; }
@@ -24,7 +24,7 @@ namespace UnityEngine.SceneManagement
         }
     }
 
-    public static class SceneManager
+    public static partial class SceneManager
     {
         internal static readonly Dictionary<int, string> loaded = new Dictionary<int, string> { { 1, "Main" } };
         static int nextHandle = 2;

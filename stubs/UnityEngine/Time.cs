@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Time: simulated by the player loop, scaled and unscaled.
 namespace UnityEngine
 {
-    public static class Time
+    public static partial class Time
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }

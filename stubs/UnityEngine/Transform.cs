@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum Space { World = 0, Self = 1 }
 
-    public class Transform : Component, IEnumerable
+    public partial class Transform : Component, IEnumerable
     {
         [NonSerialized] internal Transform parentValue;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -153,7 +153,7 @@ namespace UnityEngine
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
     }
 
-    public class RectTransform : Transform
+    public partial class RectTransform : Transform
     {
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Vector2 sizeDelta = new Vector2(100f, 100f);

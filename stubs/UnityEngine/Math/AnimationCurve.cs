@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class AnimationCurve
+    public partial class AnimationCurve
     {
         private Keyframe[] m_Keys;
 

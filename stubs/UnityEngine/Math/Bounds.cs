@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Bounds : IEquatable<Bounds>
+    public partial struct Bounds : IEquatable<Bounds>
     {
         private Vector3 m_Center;
         private Vector3 m_Extents;

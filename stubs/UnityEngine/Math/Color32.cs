@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Color32
+    public partial struct Color32
     {
         public byte r;
         public byte g;

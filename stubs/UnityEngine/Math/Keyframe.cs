@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Keyframe (Unity engine animation curves).
 namespace UnityEngine
 {
-    public struct Keyframe
+    public partial struct Keyframe
     {
         public Keyframe(float time, float value)
             : this(time, value, 0f, 0f)

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Random (Unity engine math).
 namespace UnityEngine
 {
-    public static class Random
+    public static partial class Random
     {
         private static System.Random rng = new System.Random(0);
 

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Vector4 : IEquatable<Vector4>
+    public partial struct Vector4 : IEquatable<Vector4>
     {
         public const float kEpsilon = 1e-5f;
 

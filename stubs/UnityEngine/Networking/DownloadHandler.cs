@@ -5,15 +5,15 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler
+    public partial class DownloadHandler
     {
         public byte[] data { get; internal set; }
         public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
     }
 
-    public sealed class DownloadHandlerBuffer : DownloadHandler { }
+    public sealed partial class DownloadHandlerBuffer : DownloadHandler { }
 
-    public sealed class DownloadHandlerAudioClip : DownloadHandler
+    public sealed partial class DownloadHandlerAudioClip : DownloadHandler
     {
         readonly string url;
         AudioClip clip;
@@ -33,7 +33,7 @@ namespace UnityEngine.Networking
         public static AudioClip GetContent(UnityWebRequest www) { return ((DownloadHandlerAudioClip)www.downloadHandler).audioClip; }
     }
 
-    public sealed class DownloadHandlerTexture : DownloadHandler
+    public sealed partial class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D decoded;
 
@@ -55,7 +55,7 @@ namespace UnityEngine.Networking
         public static Texture2D GetContent(UnityWebRequest www) { return ((DownloadHandlerTexture)www.downloadHandler).texture; }
     }
 
-    public static class UnityWebRequestMultimedia
+    public static partial class UnityWebRequestMultimedia
     {
         public static UnityWebRequest GetAudioClip(string uri, AudioType audioType)
         {
@@ -63,7 +63,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public static class UnityWebRequestTexture
+    public static partial class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) { return new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture()); }
     }

@@ -9,12 +9,12 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequestAsyncOperation : AsyncOperation
+    public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
         public UnityWebRequest webRequest { get; internal set; }
     }
 
-    public class UnityWebRequest : IDisposable
+    public partial class UnityWebRequest : IDisposable
     {
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
@@ -156,13 +156,13 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UploadHandler
+    public partial class UploadHandler
     {
         public byte[] data { get; internal set; }
         public string contentType { get; set; }
     }
 
-    public sealed class UploadHandlerRaw : UploadHandler
+    public sealed partial class UploadHandlerRaw : UploadHandler
     {
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public class WWWForm
+    public partial class WWWForm
     {
         readonly StringBuilder body = new StringBuilder();
 

@@ -8,7 +8,7 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public class UnityEvent
+    public partial class UnityEvent
     {
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
@@ -20,7 +20,7 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
-    public class CanvasGroup : Behaviour
+    public partial class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
         public bool interactable = true;
@@ -30,7 +30,7 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
+    public partial class Graphic : Behaviour
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
@@ -38,15 +38,15 @@ namespace UnityEngine.UI
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
-    public class MaskableGraphic : Graphic { }
+    public partial class MaskableGraphic : Graphic { }
 
-    public class Text : MaskableGraphic
+    public partial class Text : MaskableGraphic
     {
         public string text = "";
         public int fontSize = 14;
     }
 
-    public class Image : MaskableGraphic
+    public partial class Image : MaskableGraphic
     {
         public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public Sprite sprite;
@@ -55,12 +55,12 @@ namespace UnityEngine.UI
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 
-    public class RawImage : MaskableGraphic
+    public partial class RawImage : MaskableGraphic
     {
         public Texture texture;
     }
 
-    public class Selectable : Behaviour
+    public partial class Selectable : Behaviour
     {
         public bool interactable = true;
 
@@ -74,9 +74,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable
+    public partial class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        public partial class ButtonClickedEvent : UnityEvent { }
         [NonSerialized] ButtonClickedEvent clicked = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get { return clicked; } set { clicked = value; } }
     }

@@ -6,7 +6,7 @@ using UnityEngine.Networking;
 
 namespace UnityEngine.Video
 {
-    public class VideoPlayer : Behaviour
+    public partial class VideoPlayer : Behaviour
     {
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
