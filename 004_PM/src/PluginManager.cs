@@ -8,7 +8,7 @@ using Valtanix.Native;
 /// The game's entry to the plugins: readiness, the parameters from the PluginsConfig data file, the
 /// game state, ads, store, notifications and game services.
 /// </summary>
-public static class PluginManager
+public static partial class PluginManager
 {
 	public static bool IsPluginManagerReady { get; private set; }
 	public static event Action PluginManagerIsReadyEvent;
@@ -22,8 +22,6 @@ public static class PluginManager
 	public static event Action LoginInGCSuccessfullEvent;
 	public static event Action LoginInGCFailEvent;
 	public static event Action LoggedOutGC;
-
-	public static readonly InappStore Store = new InappStore();
 
 	static readonly Dictionary<string, string> remoteParameters = new Dictionary<string, string>();
 	static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
@@ -111,32 +109,4 @@ public static class PluginManager
 	public static void DeleteGame(string name) { }
 
 	public static void DisplayAppInStore(string appId) { }
-
-	/// <summary>
-	/// The in-app store the game buys and restores through.
-	/// </summary>
-	public class InappStore
-	{
-		public event Action InitPurchasesSucceeded;
-		public event Action InitPurchasesFailed;
-		public event Action RestorePurchasesSucceeded;
-		public event Action RestorePurchasesFailed;
-		public event Action<string, IPurchaseArgs> PurchaseSucceeded;
-		public event Action<string> PurchaseFailed;
-
-		internal void Reset()
-		{
-			InitPurchasesSucceeded = null;
-			InitPurchasesFailed = null;
-			RestorePurchasesSucceeded = null;
-			RestorePurchasesFailed = null;
-			PurchaseSucceeded = null;
-			PurchaseFailed = null;
-		}
-
-		public void InitInapps(string[] ids) { }
-		public void BuyInapp(string id) { }
-		public void RestoreInapps() { }
-		public string GetInappFormattedPrice(string id) { return null; }
-	}
 }
