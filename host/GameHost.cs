@@ -125,8 +125,22 @@ namespace Host
         /// </summary>
         static bool InSight(Button button)
         {
-            var board = button.GetComponentInParent<BoardAnim>();
-            return button.isActiveAndEnabled && button.IsInteractable() && (board == null || board.isShown);
+            return button.isActiveAndEnabled && button.IsInteractable() && InSight(button.transform);
+        }
+
+        /// <summary>
+        /// Not on a board that is hidden, nor on a panel slid out of the screen.
+        /// </summary>
+        static bool InSight(Transform t)
+        {
+            var board = t.GetComponentInParent<BoardAnim>();
+            if (board != null && !board.isShown) return false;
+            for (; t != null; t = t.parent)
+            {
+                var slide = t.GetComponent<GuiRectAnim>();
+                if (slide != null && !slide.show) return false;
+            }
+            return true;
         }
 
         /// <summary>
@@ -136,7 +150,7 @@ namespace Host
         {
             output("board: " + BoardManager.Instance.CurrentBoard);
             foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
-                if (text.enabled && !string.IsNullOrEmpty(text.text)) output("  " + text.name + ": " + text.text.Replace("\n", " "));
+                if (text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.text) && InSight(text.transform)) output("  " + text.name + ": " + text.text.Replace("\n", " "));
             output("  buttons: " + string.Join(", ", Buttons.Where(b => InSight(b.Value)).Select(b => b.Key)));
         }
     }

@@ -175,7 +175,7 @@ public class Car : MonoBehaviour {
 			break;
 
 			case State.forward :
-				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.World);
+				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.Self);
 				// Parking starts 10 units from the place. bDriftR is true when the place's forward
 				// points to the car's right.
 				if (Vector3.Distance(trans.position, placeTrans.position) < startRotateTrigger) {
@@ -191,10 +191,10 @@ public class Car : MonoBehaviour {
 			break;
 
 			case State.lerpPositionAndRotationToParkingPlace :
-				// Lerp by deltaTime * 6 is an exponential approach: at 60 fps it closes about 10%
-				// of the remaining gap each frame.
-				trans.rotation = Quaternion.Lerp(trans.rotation, placeTrans.rotation, Time.deltaTime * lerpSpeed);
-				trans.position = Vector3.Lerp(trans.position, placeTrans.position, Time.deltaTime * lerpSpeed);
+				// Lerp by deltaTime * currentLerpSpeed is an exponential approach that starts at lerpSpeed
+				// (6: at 60 fps about 10% of the remaining gap each frame) and speeds up as it goes.
+				trans.rotation = Quaternion.Lerp(trans.rotation, placeTrans.rotation, Time.deltaTime * currentLerpSpeed);
+				trans.position = Vector3.Lerp(trans.position, placeTrans.position, Time.deltaTime * currentLerpSpeed);
 				currentLerpSpeed += Time.deltaTime * 8f;
 				// Tilts into the drift while more than driftDistance away, straightens inside it,
 				// and snaps once within 0.03.
@@ -234,7 +234,7 @@ public class Car : MonoBehaviour {
 					speed += Time.deltaTime * exitSpeedAcceleration * 0.2f;
 				}
 				trans.rotation = Quaternion.RotateTowards(trans.rotation, Quaternion.LookRotation(exitTargetPos - trans.position), Time.deltaTime * exitRotationSpeed);
-				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.World);
+				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.Self);
 				// Snaps to the exit direction once within 0.25 degrees so the next state drives
 				// straight.
 				if (Quaternion.Angle(trans.rotation, Quaternion.LookRotation(exitTargetPos - trans.position)) < 0.25f) {
@@ -248,7 +248,7 @@ public class Car : MonoBehaviour {
 				if (speed < CarsCannon.Instance.carsSpeed) {
 					speed += Time.deltaTime * exitSpeedAcceleration;
 				}
-				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.World);
+				trans.Translate(0f, 0f, speed * Time.deltaTime, Space.Self);
 			break;
 
 			case State.lerpToQueuePos :

@@ -35,7 +35,7 @@ public class CarOrganizer : MonoBehaviour {
 		if (c2 != null) {
 			// Skips cars that are disabled, parking or already being pulled.
 			if (c2.AbleToGetCoin()) {
-				c2.LerpToTransform(trans, myChunk + 1);
+				c2.LerpToTransform(Trans, myChunk + 1);
 			}
 		}
 	}

@@ -108,8 +108,9 @@ public class GuiRectAnim: MonoBehaviour, IShowable {
 			if(disableObjectOnHide)
 				gameObject.SetActive(false);
 		}
-		// Starts idle; Update runs only after Show or Hide enables it.
-		enabled = false;
+		// Starts idle unless the show animation runs; Update runs only after Show or Hide enables it.
+		if(!showShowAnimAtAwake)
+			enabled = false;
 	}
 
 	private Vector3	oppositeHidePos;
@@ -178,7 +179,7 @@ public class GuiRectAnim: MonoBehaviour, IShowable {
 			myButton.interactable = false;
 		Hide();
 		// Translate adds hidePos to the current position as a world-space offset.
-		transform.Translate(hidePos);
+		trans.localPosition = hidePosLocal;
 		if(disableObjectOnHide)
 			gameObject.SetActive(false);
 		

@@ -51,8 +51,9 @@ public class PlatformParticles : MonoBehaviour
         for (int i = 0; i < particlesObjs.Length; ++i)
         {
             int random;
-            // Rerolls until it finds an inactive effect; if an effect is already active when this
-            // starts, the last pass never finds one and loops forever.
+            // Rerolls until it finds an inactive effect; stops once every effect is on.
+            if (System.Array.TrueForAll(particlesObjs, p => p.activeSelf))
+                yield break;
             do
             {
                 random = Random.Range(0, particlesObjs.Length);

@@ -97,9 +97,7 @@ public class ResultScreenAnim : MonoBehaviour
                 misses -= interval;
             }
 
-            // cars is always 0 here because the loop above ran it down, so the pulse stops on the
-            // first miss tick.
-            if (addingPoints && cars <= disableAnimTrigger)
+            if (addingPoints && misses <= disableAnimTrigger)
                 addingPoints = false;
 
             scoreTxt.text = PointsManager.Instance.points.ToString();
