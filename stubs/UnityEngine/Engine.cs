@@ -28,7 +28,11 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in GameObject.live.ToArray()) go.destroyed = true;
+            foreach (var go in GameObject.live.ToArray())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             GameObject.live.Clear();
             MonoBehaviour.all.Clear();
             pendingDestroy.Clear();

@@ -28,7 +28,7 @@ namespace UnityEngine
             this.name = name;
             isAsset = Engine.BuildingAssets;
             sceneHandle = Engine.CurrentSceneHandle;
-            live.Add(this);
+            if (!isAsset) live.Add(this);
             Attach(new Transform());
         }
 
@@ -51,6 +51,7 @@ namespace UnityEngine
         internal void Attach(Component c)
         {
             c.gameObjectValue = this;
+            if (!isAsset && (c is Collider || c is Collider2D || c is Rigidbody || c is Rigidbody2D)) Physics.bodies.Add(c);
             if (c is Transform t)
             {
                 transformValue = t;

@@ -103,10 +103,12 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static readonly HashSet<(Object, Object)> touching = new HashSet<(Object, Object)>();
+        internal static readonly List<Component> bodies = new List<Component>();
 
         internal static void Reset()
         {
             touching.Clear();
+            bodies.Clear();
             Physics2D.gravity = new Vector2(0f, -9.81f);
         }
 
@@ -121,14 +123,14 @@ namespace UnityEngine
             return b;
         }
 
-        static IEnumerable<T> Live<T>() where T : Component
+        internal static IEnumerable<T> Live<T>() where T : Component
         {
-            return GameObject.live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>()
-                .Where(c => !c.destroyed && (!(c is Behaviour b) || b.enabled));
+            return bodies.OfType<T>().Where(c => !c.destroyed && (!(c is Behaviour b) || b.enabled) && c.gameObject.activeInHierarchy);
         }
 
         internal static void Simulate()
         {
+            bodies.RemoveAll(c => c.destroyed);
             float dt = Time.deltaTime;
             foreach (var rb in Live<Rigidbody>().ToArray())
             {

@@ -66,8 +66,7 @@ namespace UnityEngine
             var end = origin + direction.normalized * distance;
             var swept = new Bounds(origin, Vector3.one * radius * 2f);
             swept.Encapsulate(new Bounds(end, Vector3.one * radius * 2f));
-            return GameObject.live.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider2D>()
-                .Where(c => !c.destroyed && c.enabled && Overlap(c.bounds, swept))
+            return Physics.Live<Collider2D>().Where(c => Overlap(c.bounds, swept))
                 .Select(c => new RaycastHit2D { collider = c }).ToArray();
         }
     }

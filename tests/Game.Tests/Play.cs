@@ -14,8 +14,17 @@ namespace Game.Tests
         public readonly GameHost Host;
         public readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".prefs");
 
-        public Play(bool toMenu = true)
+        /// <summary>
+        /// Boots at the given 0-based level; past the first, today's daily bonus counts as taken.
+        /// </summary>
+        public Play(int level = 0, bool toMenu = true)
         {
+            if (level > 0)
+            {
+                UnityEngine.PlayerPrefs.UseFile(Prefs);
+                UnityEngine.PlayerPrefs.SetInt("currentLevelID", level);
+                UnityEngine.PlayerPrefs.SetString("dbr", DateTime.Now.Date.ToString());
+            }
             Host = new GameHost(Output.Add);
             Host.Boot(Prefs);
             if (toMenu) Do("wait 3");
@@ -25,6 +34,20 @@ namespace Game.Tests
         {
             foreach (var c in commands) Host.Execute(c);
             return this;
+        }
+
+        /// <summary>
+        /// Taps the play area until the condition holds; false if it never does.
+        /// </summary>
+        public bool TapUntil(Func<bool> condition, int taps = 60)
+        {
+            for (int i = 0; i < taps && !condition(); i++) Do("tap 0.5 0.4", "wait 0.3");
+            return condition();
+        }
+
+        public ParkIt.Platform Platform(int chunk)
+        {
+            return UnityEngine.Object.FindObjectOfType<ScenePrefabsManager>().levelPlatforms[chunk];
         }
 
         public bool Printed(string text)
