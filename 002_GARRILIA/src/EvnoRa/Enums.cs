@@ -1,0 +1,11 @@
+namespace EvnoRa
+{
+    public static class Enums
+    {
+        public enum AdType
+        {
+            Preroll,
+            Midroll
+        }
+    }
+}
