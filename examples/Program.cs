@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Examples
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Engine.Reset();
+            AudioExample.Run();
+        }
+    }
+}
