@@ -30,16 +30,16 @@ public static class UtilPMGUI
 
     static bool? isEditor = null;
     
-    public static int CreateUniqueId()
+    public static long CreateUniqueId()
     {
         // Range with int bounds excludes the upper one, so 0 to 999999 is added; two calls in the
         // same millisecond can still give the same id.
         return TimeStamp() + UnityEngine.Random.Range(0, 1000000); 
     }
     
-    public static int TimeStamp()
+    public static long TimeStamp()
     {
-        return (int)(System.DateTime.Now - new System.DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime()).TotalMilliseconds;
+        return (long)(System.DateTime.Now - new System.DateTime(1970, 1, 1, 0, 0, 0, 0).ToLocalTime()).TotalMilliseconds;
     }
 
 	public static bool Contains(Rect rect, Vector2 position)

@@ -168,7 +168,11 @@ public class ValvitixBanner : MonoBehaviour
 	
 	void LoadGraphics(ValvitixBanner.TYPE actType,int number)
 	{
-		
+		// The graphics are Resources textures named by type and number, e.g. "FullScreen_3" or
+		// "Banner_2"; the small banner's graphic shows under its top-left point.
+		GameObject banner = actType == TYPE.FULLSCREEN ? ValvitixFullScreenBanner : ValvitixSmallBanner;
+		banner.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>((actType == TYPE.FULLSCREEN ? FULLSCREEN_PREFIX : BANNER_PREFIX) + number);
+		banner.SetActive(true);
 	}
 		
 	

@@ -10,8 +10,9 @@ namespace UnityEngine.SceneManagement
     public partial struct Scene
     {
         internal readonly int handle;
-        internal Scene(int handle) { this.handle = handle; }
-        public string name { get { return SceneManager.NameOf(handle); } }
+        readonly string nameValue;
+        internal Scene(int handle) { this.handle = handle; nameValue = SceneManager.NameOf(handle); }
+        public string name { get { return nameValue; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
         public bool IsValid() { return handle > 0; }
         public bool isLoaded { get { return SceneManager.loaded.ContainsKey(handle); } }
@@ -81,11 +82,12 @@ namespace UnityEngine.SceneManagement
             var op = new AsyncOperation();
             int handle = loaded.FirstOrDefault(p => p.Value == sceneName).Key;
             if (handle == 0) return null;
-            foreach (var go in new Scene(handle).GetRootGameObjects()) Object.Destroy(go);
+            var scene = new Scene(handle);
+            foreach (var go in scene.GetRootGameObjects()) Object.Destroy(go);
             loaded.Remove(handle);
             Engine.NextFrame(() =>
             {
-                sceneUnloaded?.Invoke(new Scene(handle));
+                sceneUnloaded?.Invoke(scene);
                 op.Complete();
             });
             return op;
