@@ -1,0 +1,10 @@
+using UnityEngine;
+
+static class Program
+{
+    static void Main()
+    {
+        Engine.Reset();
+        SdkUtilitiesExample.Run();
+    }
+}
