@@ -38,7 +38,9 @@ static class SdkUtilitiesExample
         banner.UpdateSequences();
         foreach (var code in "104")
         {
+            GARRILIA.Utils.BBLogger.DEBUG = true;
             banner.SeqAction(ValvitixBanner.SEQ_TYPE.MORE_SCREEN);
+            GARRILIA.Utils.BBLogger.DEBUG = false;
             Console.WriteLine("banner: more-screen code " + code + " -> fullscreen shown " + banner.ValvitixFullScreenBanner.activeSelf
                 + " with " + banner.ValvitixFullScreenBanner.GetComponent<Renderer>().material.mainTexture?.name);
         }
