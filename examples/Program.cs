@@ -8,6 +8,8 @@ namespace Examples
         {
             Engine.Reset();
             AudioExample.Run();
+            Engine.Reset();
+            SdkUtilitiesExample.Run();
         }
     }
 }
