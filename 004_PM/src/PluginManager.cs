@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using Valtanix.Native;
 
@@ -108,7 +110,14 @@ public static class PluginManager
 	public static void GameCenterLogIn() { }
 	public static void GameCenterLogOut() { }
 	public static string GetGameCenterPlayerName() { return null; }
-	public static void DeleteGame(string name) { }
+	public static void DeleteGame(string name)
+	{
+		ISavedGameClient savedGame = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
+		savedGame.OpenWithAutomaticConflictResolution(name, DataSource.ReadNetworkOnly, ConflictResolutionStrategy.UseOriginal, (status, game) =>
+		{
+			if (status == SavedGameRequestStatus.Success) savedGame.Delete(game);
+		});
+	}
 
 	public static void DisplayAppInStore(string appId) { }
 

@@ -1,0 +1,9 @@
+namespace GARRILIA.AbstractManager
+{
+    /// <summary>
+    /// Base of the SDK's managers.
+    /// </summary>
+    public abstract class AbstractManager
+    {
+    }
+}
