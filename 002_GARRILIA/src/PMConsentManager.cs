@@ -23,6 +23,7 @@ public class PMConsentManager : MonoBehaviour {
 
     public void NativeConsentClose(string empty) {
         if (BBLogger.DEBUG) BBLogger.Info("PMWKTagsManager : NativeConsentClose");
+        PlayerPrefs.SetInt("PM_NATIVE_CONSENT_CLOSED", 1);
         if (NativeConsentCloseEvent != null) {
             NativeConsentCloseEvent();
         }
