@@ -55,7 +55,7 @@ namespace UnityEngine
 
     public static partial class SystemInfo
     {
-        public static string operatingSystem { get { return "Android OS 11 / API-30"; } }
+        public static string operatingSystem { get; set; } = "Android OS 11 / API-30";
         public static string deviceModel { get { return "Stand-in device"; } }
         public static string deviceUniqueIdentifier { get { return "00000000-0000-0000-0000-000000000000"; } }
     }
