@@ -2,6 +2,9 @@ using UnityEngine;
 
 namespace Examples
 {
+    /// <summary>
+    /// One short example of each SDK job the game itself does not call.
+    /// </summary>
     public static class Program
     {
         public static void Main()
@@ -10,6 +13,8 @@ namespace Examples
             AudioExample.Run();
             Engine.Reset();
             SdkUtilitiesExample.Run();
+            Engine.Reset();
+            CloudConsentTagsExample.Run();
         }
     }
 }
