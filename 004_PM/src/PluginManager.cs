@@ -15,16 +15,6 @@ public static partial class PluginManager
 	public static bool IsPluginManagerReady { get; private set; }
 	public static event Action PluginManagerIsReadyEvent;
 
-	public static event Action VideoWatchedWithSuccessEvent;
-	public static event Action FailWhileWathchingVideoEvent;
-	public static event Action VideoWatchingCancelledEvent;
-	public static event Action<string> InterstitialDisplayedEvent;
-	public static event Action<string> InterstitialClickedEvent;
-
-	public static event Action LoginInGCSuccessfullEvent;
-	public static event Action LoginInGCFailEvent;
-	public static event Action LoggedOutGC;
-
 	static readonly Dictionary<string, string> remoteParameters = new Dictionary<string, string>();
 	static readonly Dictionary<string, string> parameters = new Dictionary<string, string>();
 	static readonly Dictionary<string, string> localParameters = new Dictionary<string, string>();
@@ -89,25 +79,8 @@ public static partial class PluginManager
 	public static void SetGameState(PMGameState state) { gameState = state; }
 	public static PMGameState GetGameState() { return gameState; }
 
-	public static void BlockAllAds() { }
-	public static void BlockAdsAfterBuyingInapp() { }
-	public static void UnlockAllAds() { }
-	public static void ShowBanner() { }
-	public static void HideBanner() { }
-	public static void ShowCachedAdWithVariant(string variant) { }
-	public static void CacheAdWithVariant(string variant) { }
-	public static bool IsAnyVideoAdAvaileable(string variant, bool cacheIfNot) { return false; }
-	public static void ShowVideoForCoin(string variant, bool cacheNext) { }
 	public static void ShowPopup(string title, string message, string button) { }
 
-	public static void RegisterPush() { }
-	public static void ScheduleGameNotification(string message, DateTime when) { }
-	public static void ClearGameNotifications() { }
-
-	public static bool GameCenterIsSignedIn() { return false; }
-	public static void GameCenterLogIn() { }
-	public static void GameCenterLogOut() { }
-	public static string GetGameCenterPlayerName() { return null; }
 	public static void DeleteGame(string name)
 	{
 		ISavedGameClient savedGame = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
