@@ -9,7 +9,7 @@ namespace Host
     /// </summary>
     public static partial class Scenes
     {
-        public const float PlatformLength = 130f;
+        public const float PlatformLength = 200f;
         public const int ParkingSlots = 32;
         public const float ParkingRadius = 12f;
         public static readonly float[] RailRadii = { 21f, 24f, 27f };
@@ -47,7 +47,7 @@ namespace Host
             platform.roadIn = Mesh("RoadIn", t, new Vector3(8f, 0.1f, 30f)).transform;
             platform.roadIn.localPosition = new Vector3(0f, -0.5f, -45f);
             Trigger<StartToAimPlace>("StartToAimPlace", t, new Vector3(0f, 0f, -36f), new Vector3(8f, 4f, 2f));
-            platform.carOrganizer = Trigger<CarOrganizer>("CarOrganizer", t, new Vector3(0f, 0f, 40f), new Vector3(10f, 4f, 4f));
+            platform.carOrganizer = Trigger<CarOrganizer>("CarOrganizer", t, new Vector3(0f, 0f, 45f), new Vector3(10f, 4f, 4f));
 
             var particles = Node("PlatformParticles", t, 0f, 2f, 0f);
             for (int i = 0; i < 3; i++) Add<ParticleSystem>(Node("Fireworks" + i, particles.transform, -6f + 6f * i, 4f, 0f));
