@@ -31,6 +31,8 @@ namespace Host
             Engine.LogWritten += (type, message) => output(type == LogType.Log ? message : type + ": " + message);
             if (Environment.GetEnvironmentVariable("GAME_HOST_MAP") == null)
                 UnityEngine.Networking.UnityWebRequest.HostMap["video-ads.example"] = "127.0.0.1:" + (Environment.GetEnvironmentVariable("GAME_SERVERS_PORT") ?? "5055");
+            if (Environment.GetEnvironmentVariable("GAME_HOST_MAP") == null)
+                UnityEngine.Networking.UnityWebRequest.HostMap["receipts.example"] = "127.0.0.1:" + (Environment.GetEnvironmentVariable("GAME_SERVERS_PORT") ?? "5055");
             Scenes.Build(this);
             BoardManager.Instance.OnBoardShow += board => output("[board] " + board);
             Engine.Step();

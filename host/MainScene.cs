@@ -251,12 +251,12 @@ namespace Host
             plugins.editorEndGameAdTest = Ui("EditorEndGameAdTest", canvas).gameObject;
             plugins.priceTexts = new[] { Label("NoAdsPrice", noAdsButton.transform) };
             plugins.priceTexts2 = new[] { Label("PopupNoAdsPrice", continueController.noAdsButton.transform) };
-            plugins.priceTexts3 = new Text[0];
+            plugins.priceTexts3 = new Text[1];
             plugins.noAdsObjectsToDisableAfterRemovingAds = new[] { noAdsButton.gameObject, continueController.noAdsButton.gameObject };
             plugins.objectToDisableInReview = new[] { shopButton.gameObject };
             plugins.restorePurchaseButtonObject = Btn("Restore", menu, () => plugins.RestoreInapps()).gameObject;
-            plugins.restorePurchaseButtonTxt = Label("RestoreText", plugins.restorePurchaseButtonObject.transform, "RESTORE");
-            plugins.restorePurchaseButtonTxtShadow = Label("RestoreShadow", plugins.restorePurchaseButtonObject.transform, "RESTORE");
+            plugins.restorePurchaseButtonTxt = Label("RestoreText", plugins.restorePurchaseButtonObject.transform, "RESTORE PURCHASES");
+            plugins.restorePurchaseButtonTxtShadow = Label("RestoreShadow", plugins.restorePurchaseButtonObject.transform, "RESTORE PURCHASES");
 
             var banner = managers.AddComponent<BannerController>();
             banner.boardsWithBanner = new[] { BoardManager.Board.mainMenu, BoardManager.Board.continueGamePopup, BoardManager.Board.resultScreen };

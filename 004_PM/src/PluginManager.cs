@@ -98,7 +98,6 @@ public static partial class PluginManager
 	public static void CacheAdWithVariant(string variant) { }
 	public static bool IsAnyVideoAdAvaileable(string variant, bool cacheIfNot) { return false; }
 	public static void ShowVideoForCoin(string variant, bool cacheNext) { }
-	public static void ShowPopup(string title, string message, string button) { }
 
 	public static void RegisterPush() { }
 	public static void ScheduleGameNotification(string message, DateTime when) { }

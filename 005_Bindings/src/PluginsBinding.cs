@@ -540,6 +540,7 @@ public class PluginsBinding : MonoBehaviour
 	void HandleRestoreInappsSuccessfullEvent()
 	{
 		restoringInapps = false;
+		HideWaitingScreen();
 
 		if(restorePurchaseButtonTxt!=null)
 		{
@@ -557,6 +558,7 @@ public class PluginsBinding : MonoBehaviour
 	void HandleRestoreInappsFailEvent()
 	{
 		restoringInapps = false;
+		HideWaitingScreen();
 
 		if(restorePurchaseButtonTxt!=null)
 		{
@@ -578,6 +580,7 @@ public class PluginsBinding : MonoBehaviour
         inappsInitialized = true;
         PluginManager.Store.InitPurchasesSucceeded -= InitInappsSuccessfull;
         PluginManager.Store.InitPurchasesFailed -= InitInappsFailed;
+        restorePurchaseButtonObject.SetActive(true);
 
         for (int a = 0; a < priceTexts.Length; a++)
         {

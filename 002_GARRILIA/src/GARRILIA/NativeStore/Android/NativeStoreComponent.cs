@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Valtanix.Native;
+using Logger;
 
 namespace GARRILIA.NativeStore.Android
 {

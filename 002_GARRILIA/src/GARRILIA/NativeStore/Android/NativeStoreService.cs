@@ -189,9 +189,9 @@ namespace GARRILIA.NativeStore.Android
             foreach (var id in nonconsumables ?? Enumerable.Empty<string>())
             {
                 if (products.ContainsKey(id))
-                    products[id].Update(ProductType.NonConsumable);
+                    products[id].Update(ProductType.Nonconsumable);
                 else
-                    products[id] = new ProductInfo(id, ProductType.NonConsumable);
+                    products[id] = new ProductInfo(id, ProductType.Nonconsumable);
             }
             // Subscriptions run after non-consumables, so an id in both lists ends up a
             // Subscription.

@@ -62,7 +62,7 @@ namespace GARRILIA.NativeStore.Android
                     Type = ProductType.Consumable;
                     break;
                 case PRODUCT_TYPE_NONCONSUMABLE:
-                    Type = ProductType.NonConsumable;
+                    Type = ProductType.Nonconsumable;
                     break;
                 case PRODUCT_TYPE_SUBSCRIPTION:
                     Type = ProductType.Subscription;
@@ -90,7 +90,7 @@ namespace GARRILIA.NativeStore.Android
                 CurrencyCode = info.CurrencyCode;
             if (!string.IsNullOrEmpty(info.OriginalJson))
                 OriginalJson = info.OriginalJson;
-            if (info.Type != ProductType.Unspecified)
+            if (info.Type != ProductType.None)
                 Type = info.Type;
         }
     }

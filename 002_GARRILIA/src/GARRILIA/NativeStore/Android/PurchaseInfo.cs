@@ -10,7 +10,7 @@ namespace GARRILIA.NativeStore.Android
     /// One purchase, keyed by token in the service; it can come from the store, a consume result or
     /// cached storage.
     /// </summary>
-    public class PurchaseInfo : IPurchaseArgs
+    public class PurchaseInfo : IAndroidPurchaseArgs
     {
         #region Constants
 
