@@ -79,7 +79,6 @@ public static partial class PluginManager
 	public static void SetGameState(PMGameState state) { gameState = state; }
 	public static PMGameState GetGameState() { return gameState; }
 
-	public static void ShowPopup(string title, string message, string button) { }
 
 	public static void DeleteGame(string name)
 	{
