@@ -93,18 +93,6 @@ namespace Host
         {
             roots.Clear();
 
-            var cameraGo = Root("Main Camera");
-            cameraGo.transform.position = new Vector3(0f, 40f, -20f);
-            cameraGo.transform.rotation = Quaternion.Euler(50f, 0f, 0f);
-            cameraGo.AddComponent<Camera>().orthographic = false;
-            var cam = cameraGo.AddComponent<FallingBallCamera>();
-            cam.gradientParentTrans = Node("Gradient", cameraGo.transform).transform;
-            cam.deltaPos = new[] { new Vector3(0f, 60f, -60f), new Vector3(0f, 60f, -50f), new Vector3(0f, 70f, -60f), new Vector3(0f, 50f, -50f), new Vector3(0f, 60f, -50f) };
-            cam.deltaRot = new[] { new Vector3(45f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(40f, 0f, 0f), new Vector3(50f, 0f, 0f) };
-            cam.stateSpeed = new[] { 4f, 4f, 2f, 2f, 3f };
-            var shake = cameraGo.AddComponent<CameraShake>();
-            shake.camTransform = cameraGo.transform;
-
             var canvasGo = Root("Canvas");
             canvas = canvasGo.AddComponent<RectTransform>();
             canvas.sizeDelta = new Vector2(1080f, 1920f);
@@ -228,11 +216,13 @@ namespace Host
 
             // dailyBonus
             var daily = Board(BoardManager.Board.dailyBonus, boards, out anim, true);
+            anim.dontHideOther = true;
             var dailyBonus = managers.AddComponent<DailyBonusManager>();
             BuildDailyBonus(dailyBonus, daily);
 
             // rateMePopup
             var rate = Board(BoardManager.Board.rateMePopup, boards, out anim, true);
+            anim.dontHideOther = true;
             var rateMe = managers.AddComponent<RateMeController>();
             Label("RateMe", rate, "DO YOU LIKE THE GAME?");
             Btn("RateYes", rate, () => rateMe.Button_YES(), "YES");
@@ -288,6 +278,17 @@ namespace Host
             managers.AddComponent<Bindings.LocalNotificationBinding>();
             managers.AddComponent<Utils.ApplicationPauseHelper>();
 
+            var rig = Root("Camera Rig");
+            rig.transform.position = new Vector3(0f, 40f, -20f);
+            rig.transform.rotation = Quaternion.Euler(50f, 0f, 0f);
+            var cam = rig.AddComponent<FallingBallCamera>();
+            cam.gradientParentTrans = Node("Gradient", rig.transform).transform;
+            cam.deltaPos = new[] { new Vector3(0f, 60f, -60f), new Vector3(0f, 60f, -50f), new Vector3(0f, 70f, -60f), new Vector3(0f, 50f, -50f), new Vector3(0f, 60f, -50f) };
+            cam.deltaRot = new[] { new Vector3(45f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(40f, 0f, 0f), new Vector3(50f, 0f, 0f) };
+            cam.stateSpeed = new[] { 4f, 4f, 2f, 2f, 3f };
+            var cameraGo = Node("Main Camera", rig.transform);
+            cameraGo.AddComponent<Camera>().orthographic = false;
+            cameraGo.AddComponent<CameraShake>().camTransform = cameraGo.transform;
             foreach (var root in roots.ToArray()) root.SetActive(true);
         }
 
