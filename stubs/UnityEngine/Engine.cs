@@ -28,6 +28,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (var c in GameObject.live.SelectMany(g => g.components)) c.destroyed = true;
             foreach (var go in GameObject.live.ToArray()) go.destroyed = true;
             GameObject.live.Clear();
             MonoBehaviour.all.Clear();
