@@ -61,5 +61,14 @@ public class MultiplayerManager : MonoBehaviour {
 
 	void	GenerateRandomLabels()
 	{ 
+		ParkIt.Platform[] places = FindObjectOfType<ScenePrefabsManager>().levelPlatforms;
+		for(int i=0; i<labels.Length; ++i)
+		{ 
+			int nameID = Random.Range(0, names.Length);
+			int flagID = Random.Range(0, flagSprites.Length);
+			for(int f=0; f<fixedFlagID.Length; ++f)
+				if(nameID >= fixedFlagID[f].fromNameID && nameID <= fixedFlagID[f].toNameID) flagID = fixedFlagID[f].flagID;
+			labels[i].InitLabel(names[nameID], flagSprites[flagID], Vector3.Lerp(places[0].transform.position, places[places.Length-1].transform.position, Random.value));
+		}
 	}
 }
