@@ -93,7 +93,8 @@ namespace Host
         {
             roots.Clear();
 
-            var cameraGo = Root("Main Camera");
+            var rig = Root("CameraRig");
+            var cameraGo = Node("Main Camera", rig.transform);
             cameraGo.transform.position = new Vector3(0f, 40f, -20f);
             cameraGo.transform.rotation = Quaternion.Euler(50f, 0f, 0f);
             cameraGo.AddComponent<Camera>().orthographic = false;
@@ -102,8 +103,7 @@ namespace Host
             cam.deltaPos = new[] { new Vector3(0f, 60f, -60f), new Vector3(0f, 60f, -50f), new Vector3(0f, 70f, -60f), new Vector3(0f, 50f, -50f), new Vector3(0f, 60f, -50f) };
             cam.deltaRot = new[] { new Vector3(45f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(50f, 0f, 0f), new Vector3(40f, 0f, 0f), new Vector3(50f, 0f, 0f) };
             cam.stateSpeed = new[] { 4f, 4f, 2f, 2f, 3f };
-            var shake = cameraGo.AddComponent<CameraShake>();
-            shake.camTransform = cameraGo.transform;
+            rig.AddComponent<CameraShake>();
 
             var canvasGo = Root("Canvas");
             canvas = canvasGo.AddComponent<RectTransform>();
@@ -123,6 +123,11 @@ namespace Host
                 new FallingBallColorManager.ColorSettings { gradientUp = new Color(0.4f, 0.7f, 1f), gradientDown = new Color(0.1f, 0.3f, 0.6f) },
                 new FallingBallColorManager.ColorSettings { gradientUp = new Color(1f, 0.7f, 0.4f), gradientDown = new Color(0.6f, 0.3f, 0.1f) },
             };
+            // The dimmer wakes after the managers its Awake finds.
+            var gradient = cam.gradientParentTrans.gameObject;
+            gradient.SetActive(false);
+            Add<SpriteRenderer>(gradient);
+            Add<GradientMaskController>(gradient).colorManager = colors;
 
             var sfx = managers.AddComponent<FallingBallSfxManager>();
             sfx.clips = new AudioClip[Enum.GetValues(typeof(FallingBallSfxManager.ClipType)).Length];
@@ -289,6 +294,7 @@ namespace Host
             managers.AddComponent<Utils.ApplicationPauseHelper>();
 
             foreach (var root in roots.ToArray()) root.SetActive(true);
+            gradient.SetActive(true);
         }
 
         static GameObject CarObject(Transform parent)

@@ -42,11 +42,8 @@ public class GradientMaskController : MonoBehaviour {
 
 	void HandleColorChange() {
 		// On a colour change, replays the current state so the new colours are applied.
-		if(show) {
-			ShowDimmer();
-		} else {
-			HideDimmer();
-		}
+		StopAllCoroutines();
+		StartCoroutine(ShowHideCor(show));
 	}
 
 	void HandleLevelRun() {
