@@ -111,6 +111,7 @@ namespace Host
                 new FallingBallColorManager.ColorSettings { gradientUp = new Color(0.4f, 0.7f, 1f), gradientDown = new Color(0.1f, 0.3f, 0.6f) },
                 new FallingBallColorManager.ColorSettings { gradientUp = new Color(1f, 0.7f, 0.4f), gradientDown = new Color(0.6f, 0.3f, 0.1f) },
             };
+            // The dimmer wakes after the managers its Awake finds.
 
             var sfx = managers.AddComponent<FallingBallSfxManager>();
             sfx.clips = new AudioClip[Enum.GetValues(typeof(FallingBallSfxManager.ClipType)).Length];
@@ -289,7 +290,12 @@ namespace Host
             var cameraGo = Node("Main Camera", rig.transform);
             cameraGo.AddComponent<Camera>().orthographic = false;
             cameraGo.AddComponent<CameraShake>().camTransform = cameraGo.transform;
+            var gradient = cam.gradientParentTrans.gameObject;
+            gradient.SetActive(false);
+            Add<SpriteRenderer>(gradient);
+            Add<GradientMaskController>(gradient).colorManager = colors;
             foreach (var root in roots.ToArray()) root.SetActive(true);
+            gradient.SetActive(true);
         }
 
         static GameObject CarObject(Transform parent)
