@@ -20,9 +20,13 @@ namespace Host
             this.output = output;
         }
 
-        public void Boot(string prefsFile)
+        /// <summary>
+        /// Starts the game afresh; afterReset runs on the emptied engine, before the scene is built.
+        /// </summary>
+        public void Boot(string prefsFile, Action afterReset = null)
         {
             Engine.Reset();
+            if (afterReset != null) afterReset();
             PluginManager.Reset();
             LevelManager.currentLevelChunkID = 0;
             PlayerPrefs.UseFile(prefsFile);

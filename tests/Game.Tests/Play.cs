@@ -16,8 +16,9 @@ namespace Game.Tests
 
         /// <summary>
         /// Boots at the given 0-based level; past the first, today's daily bonus counts as taken.
+        /// afterReset runs on the emptied engine before the scene is built (to register assets).
         /// </summary>
-        public Play(int level = 0, bool toMenu = true)
+        public Play(int level = 0, bool toMenu = true, Action afterReset = null)
         {
             if (level > 0)
             {
@@ -26,7 +27,7 @@ namespace Game.Tests
                 UnityEngine.PlayerPrefs.SetString("dbr", DateTime.Now.Date.ToString());
             }
             Host = new GameHost(Output.Add);
-            Host.Boot(Prefs);
+            Host.Boot(Prefs, afterReset);
             if (toMenu) Do("wait 3");
         }
 
