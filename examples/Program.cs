@@ -15,6 +15,7 @@ namespace Examples
             SdkUtilitiesExample.Run();
             Engine.Reset();
             CloudConsentTagsExample.Run();
+            GameServicesExample.Run();
         }
     }
 }

@@ -40,9 +40,14 @@ namespace Host
             Engine.Step();
         }
 
+        /// <summary>
+        /// As in Unity, quitting then destroys every object, so what they subscribed to lets go of them.
+        /// </summary>
         public void Quit()
         {
             Engine.Quit();
+            for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
+                foreach (var root in UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).GetRootGameObjects()) UnityEngine.Object.DestroyImmediate(root);
         }
 
         static Vector2 ScreenPoint(string x, string y)

@@ -1,4 +1,6 @@
 using System;
+using GooglePlayGames;
+using UnityEngine;
 
 public static partial class PluginManager
 {
@@ -6,12 +8,36 @@ public static partial class PluginManager
 	public static event Action LoginInGCFailEvent;
 	public static event Action LoggedOutGC;
 
-	public static void RegisterPush() { }
-	public static void ScheduleGameNotification(string message, DateTime when) { }
-	public static void ClearGameNotifications() { }
+	static AndroidJavaClass Notifications() { return new AndroidJavaClass("com.valvitix.pm.LocalNotifications"); }
 
-	public static bool GameCenterIsSignedIn() { return false; }
-	public static void GameCenterLogIn() { }
-	public static void GameCenterLogOut() { }
-	public static string GetGameCenterPlayerName() { return null; }
+	public static void RegisterPush() { Notifications().CallStatic("registerPush"); }
+
+	public static void ScheduleGameNotification(string message, DateTime when)
+	{
+		Notifications().CallStatic("schedule", message, new DateTimeOffset(when).ToUnixTimeMilliseconds());
+	}
+
+	public static void ClearGameNotifications() { Notifications().CallStatic("cancelAll"); }
+
+	public static bool GameCenterIsSignedIn() { return PlayGamesPlatform.Instance.IsAuthenticated(); }
+
+	/// <summary>
+	/// Signs the player in to Google Play Games; the answer comes through LoginInGCSuccessfullEvent or LoginInGCFailEvent.
+	/// </summary>
+	public static void GameCenterLogIn()
+	{
+		PlayGamesPlatform.Instance.Authenticate(success =>
+		{
+			Action answer = success ? LoginInGCSuccessfullEvent : LoginInGCFailEvent;
+			if (answer != null) answer();
+		});
+	}
+
+	public static void GameCenterLogOut()
+	{
+		PlayGamesPlatform.Instance.SignOut();
+		if (LoggedOutGC != null) LoggedOutGC();
+	}
+
+	public static string GetGameCenterPlayerName() { return PlayGamesPlatform.Instance.GetUserDisplayName(); }
 }

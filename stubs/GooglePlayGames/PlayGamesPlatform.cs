@@ -1,4 +1,5 @@
-// Stand-in for Google Play Games' PlayGamesPlatform: the player's sign-in, answered on the next frame.
+// Stand-in for Google Play Games' PlayGamesPlatform: the player's sign-in, answered on the next frame. Tests set
+// whether it goes through and the name the player signs in as.
 using System;
 using UnityEngine;
 
@@ -8,12 +9,17 @@ namespace GooglePlayGames
     {
         public static readonly PlayGamesPlatform Instance = new PlayGamesPlatform();
 
+        public static bool SignInSucceeds = true;
+        public static string PlayerName = "Player One";
+
         bool authenticated;
 
         public void Authenticate(Action<bool> callback)
         {
-            Engine.NextFrame(() => { authenticated = true; callback(true); });
+            Engine.NextFrame(() => { authenticated = SignInSucceeds; callback(authenticated); });
         }
+
+        public string GetUserDisplayName() { return authenticated ? PlayerName : ""; }
 
         public bool IsAuthenticated() { return authenticated; }
 
