@@ -20,9 +20,13 @@ namespace Host
             this.output = output;
         }
 
-        public void Boot(string prefsFile)
+        /// <summary>
+        /// Starts the game afresh; afterReset runs on the emptied engine, before the scene is built.
+        /// </summary>
+        public void Boot(string prefsFile, Action afterReset = null)
         {
             Engine.Reset();
+            if (afterReset != null) afterReset();
             PluginManager.Reset();
             LevelManager.currentLevelChunkID = 0;
             PlayerPrefs.UseFile(prefsFile);
@@ -38,9 +42,14 @@ namespace Host
             Engine.Step();
         }
 
+        /// <summary>
+        /// As in Unity, quitting then destroys every object, so what they subscribed to lets go of them.
+        /// </summary>
         public void Quit()
         {
             Engine.Quit();
+            for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
+                foreach (var root in UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).GetRootGameObjects()) UnityEngine.Object.DestroyImmediate(root);
         }
 
         static Vector2 ScreenPoint(string x, string y)
