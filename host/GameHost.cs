@@ -13,7 +13,6 @@ namespace Host
     public class GameHost
     {
         readonly Action<string> output;
-        public readonly Dictionary<string, Button> Buttons = new Dictionary<string, Button>();
 
         public GameHost(Action<string> output)
         {
@@ -32,7 +31,7 @@ namespace Host
             PlayerPrefs.UseFile(prefsFile);
             Screen.width = 1080;
             Screen.height = 1920;
-            Engine.LogWritten += (type, message) => output(type == LogType.Log ? message : type + ": " + message);
+            Engine.LogWritten += Print;
             if (Environment.GetEnvironmentVariable("GAME_HOST_MAP") == null)
                 UnityEngine.Networking.UnityWebRequest.HostMap["video-ads.example"] = "127.0.0.1:" + (Environment.GetEnvironmentVariable("GAME_SERVERS_PORT") ?? "5055");
             if (Environment.GetEnvironmentVariable("GAME_HOST_MAP") == null)
@@ -45,9 +44,15 @@ namespace Host
         /// <summary>
         /// As in Unity, quitting then destroys every object, so what they subscribed to lets go of them.
         /// </summary>
+        void Print(LogType type, string message)
+        {
+            output(type == LogType.Log ? message : type + ": " + message);
+        }
+
         public void Quit()
         {
             Engine.Quit();
+            Engine.LogWritten -= Print;
             for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
                 foreach (var root in UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).GetRootGameObjects()) UnityEngine.Object.DestroyImmediate(root);
         }
@@ -120,8 +125,8 @@ namespace Host
 
         public bool Press(string name)
         {
-            Button button;
-            if (!Buttons.TryGetValue(name, out button) || !InSight(button))
+            var button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && InSight(b));
+            if (button == null)
             {
                 output("no button " + name + " to press");
                 return false;
@@ -149,7 +154,8 @@ namespace Host
             for (; t != null; t = t.parent)
             {
                 var slide = t.GetComponent<GuiRectAnim>();
-                if (slide != null && !slide.show) return false;
+                var group = t.GetComponent<CanvasGroup>();
+                if ((slide != null && !slide.show) || (group != null && group.alpha == 0f)) return false;
             }
             return true;
         }
@@ -162,7 +168,7 @@ namespace Host
             output("board: " + BoardManager.Instance.CurrentBoard);
             foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.text) && InSight(text.transform)) output("  " + text.name + ": " + text.text.Replace("\n", " "));
-            output("  buttons: " + string.Join(", ", Buttons.Where(b => InSight(b.Value)).Select(b => b.Key)));
+            output("  buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>().Where(InSight).Select(b => b.name)));
         }
     }
 }

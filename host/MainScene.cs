@@ -53,7 +53,6 @@ namespace Host
             var button = rect.gameObject.AddComponent<Button>();
             button.onClick.AddListener(() => handler());
             if (caption != null) Label("Label", rect, caption);
-            host.Buttons[name] = button;
             return button;
         }
 
@@ -270,9 +269,6 @@ namespace Host
             Add<ParticleSystem>(Node("Fire", explosions.firstExplosion.transform));
             Add<Explosion>(explosions.firstExplosion);
 
-            var coins = Node("Coins", managers.transform);
-            var coinsController = coins.AddComponent<CoinsController>();
-            coinsController.firstCoinObject = CoinObject(coins.transform);
 
             var pm = Node("PM", managers.transform);
             pm.AddComponent<CrossRoad.PM>();
@@ -294,6 +290,9 @@ namespace Host
             gradient.SetActive(false);
             Add<SpriteRenderer>(gradient);
             Add<GradientMaskController>(gradient).colorManager = colors;
+            var coins = Root("Coins");
+            var coinsController = coins.AddComponent<CoinsController>();
+            coinsController.firstCoinObject = CoinObject(coins.transform);
             foreach (var root in roots.ToArray()) root.SetActive(true);
             gradient.SetActive(true);
         }
@@ -356,9 +355,8 @@ namespace Host
             Set(ad, "videoTitle", Label("Title", container));
             var picture = Ui("Video", container).gameObject.AddComponent<RawImage>();
             Set(ad, "videoTexture", picture);
-            var openStore = picture.gameObject.AddComponent<Button>();
-            host.Buttons["CrossPromoVideo"] = openStore;
-            Set(ad, "openStoreBtn", openStore);
+            picture.name = "CrossPromoVideo";
+            Set(ad, "openStoreBtn", picture.gameObject.AddComponent<Button>());
             var controller = Node("Controller", container).AddComponent<Lantera.LanteraVideoAdController>();
             controller.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>();
             Set(ad, "lanteraVideoAdController", controller);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,7 +31,7 @@ namespace Game.Tests
 
                 CurrencyManager.Instance.AddCoin(1000, false);
                 play.Do("press Shop", "wait 1.5");
-                var buy = play.Host.Buttons["BuyRandom"].transform;
+                var buy = Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "BuyRandom").transform;
                 var shine = Object.FindObjectOfType<ButtonShine>().transform.GetChild(0);
                 Assert.InRange(buy.localScale.x, 0.9f, 0.999f);
                 Assert.Equal(0f, shine.localPosition.x);
