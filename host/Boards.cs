@@ -14,6 +14,7 @@ namespace Host
             int perPage = ShopItems / ShopPages;
             shop.sliderTrans = Ui("Slider", panel.parent);
             shop.sliderTransPoss = new Vector3[ShopPages];
+            shop.sliderMoveFactor = -1f / (1000f * (ShopPages - 1));
             shop.sliderItemsInOrderID = new Transform[ShopItems];
             shop.shopItemSprites = new Sprite[ShopItems];
             shop.carsPrices = new int[ShopItems];

@@ -64,9 +64,15 @@ namespace Host
                         Engine.Step();
                         break;
                     case "hold":
-                        Input.SetPointer(true, ScreenPoint(words[1], words[2]));
-                        Engine.RunFor(float.Parse(words[3], CultureInfo.InvariantCulture));
-                        Input.SetPointer(false, ScreenPoint(words[1], words[2]));
+                        var from = ScreenPoint(words[1], words[2]);
+                        var to = words.Length > 5 ? ScreenPoint(words[4], words[5]) : from;
+                        int frames = Mathf.Max(1, Mathf.RoundToInt(float.Parse(words[3], CultureInfo.InvariantCulture) / Engine.FrameTime));
+                        for (int i = 0; i < frames; i++)
+                        {
+                            Input.SetPointer(true, Vector2.Lerp(from, to, frames > 1 ? i / (frames - 1f) : 1f));
+                            Engine.Step();
+                        }
+                        Input.SetPointer(false, to);
                         Engine.Step();
                         break;
                     case "press":
@@ -102,7 +108,7 @@ namespace Host
             }
             catch (Exception ex) when (ex is IndexOutOfRangeException || ex is FormatException || ex is ArgumentException)
             {
-                output("usage: tap X Y | hold X Y SECONDS | press BUTTON | key KEY | wait SECONDS | pause | resume | show | quit");
+                output("usage: tap X Y | hold X Y SECONDS [X2 Y2] | press BUTTON | key KEY | wait SECONDS | pause | resume | show | quit");
             }
             return true;
         }

@@ -95,7 +95,7 @@ public class ShopManager : MonoBehaviour
 
     void LockShopPage(int minLevelID)
     {
-        lockedShopScreenTxt.text = "REACH LEVEL " + minLevelID + "\nTO UNLOCK";
+        lockedShopScreenTxt.text = "REACH LEVEL " + (minLevelID + 1) + "\nTO UNLOCK";
 
         for(int i=0;i<lockedShopScreenRectAnim.Length;i++)
         lockedShopScreenRectAnim[i].Show();
@@ -319,6 +319,7 @@ public class ShopManager : MonoBehaviour
         if(!atLeastOneCarIsEnabled)
         {
             shopSwitches[lastEnabledCarID].Enable();
+            CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("sis" + lastEnabledCarID, 1);
         }
     }
 
