@@ -90,5 +90,5 @@ public static partial class PluginManager
 		});
 	}
 
-	public static void DisplayAppInStore(string appId) { }
+	public static void DisplayAppInStore(string appId) { if (Application.platform == RuntimePlatform.Android) Application.OpenURL("market://details?id=" + appId); }
 }
