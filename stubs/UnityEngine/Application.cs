@@ -16,7 +16,7 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get; set; } = "1.0";
-        public static string buildGUID { get; set; } = "00000000000000000000000000000000";
+        public static string buildGUID { get; set; } = (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).ManifestModule.ModuleVersionId.ToString("N");
         public static string identifier { get; set; } = "com.example.game";
         public static int targetFrameRate { get; set; } = 60;
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
