@@ -82,7 +82,7 @@ namespace Host
             result.levelTxt = Label("Level", panel);
             result.carsCountTxt = Label("Cars", panel);
             result.nearMissesCountTxt = Label("NearMisses", panel);
-            result.newItemObject = Slide(Ui("NewItem", panel));
+            result.newItemObject = Slide(Btn("NewItem", panel, () => GameManager.Instance.ButtonShowShop()).transform);
             result.newItemImage = Picture("NewItemImage", result.newItemObject.transform);
             result.newBallImage = Picture("NewBallImage", result.newItemObject.transform);
             var doubleCoins = Btn("DoubleCoins", panel, () => result.Button_DoubleCoinsForVideo());
@@ -115,7 +115,7 @@ namespace Host
             for (int i = 0; i < days; i++)
             {
                 var day = Ui("Day" + i, panel);
-                daily.rewards[i] = Label("Reward", day).gameObject;
+                daily.rewards[i] = daily.rewardUnlockCarIDValue[i] > 0 ? Picture("Reward", day).gameObject : Label("Reward", day).gameObject;
                 daily.checkTicks[i] = Picture("Tick", day).gameObject;
                 daily.selections[i] = Picture("Selection", day).gameObject;
             }

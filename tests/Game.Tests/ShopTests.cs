@@ -40,6 +40,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OpenedFromTheResultScreenBackReturnsThereWithItsNextButton()
+        {
+            using (var play = new Play(1))
+            {
+                ObscuredPrefs.SetInt("coins", 500);
+                play.Do("tap 0.5 0.4");
+                GameManager.Instance.GameWin();
+                play.Do("wait 3", "press NewItem", "wait 1");
+                Assert.Equal(BoardManager.Board.shop, play.Board);
+                play.Do("press ShopBack", "wait 1");
+                Assert.Equal(BoardManager.Board.resultScreen, play.Board);
+                Assert.True(play.Host.Press("Next"));
+            }
+        }
+
+        [Fact]
         public void SwitchingOffTheLastEnabledCarTurnsItBackOnAndSavesIt()
         {
             using (var play = new Play())
