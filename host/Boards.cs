@@ -14,6 +14,7 @@ namespace Host
             int perPage = ShopItems / ShopPages;
             shop.sliderTrans = Ui("Slider", panel.parent);
             shop.sliderTransPoss = new Vector3[ShopPages];
+            shop.sliderMoveFactor = -1f / (1000f * (ShopPages - 1));
             shop.sliderItemsInOrderID = new Transform[ShopItems];
             shop.shopItemSprites = new Sprite[ShopItems];
             shop.carsPrices = new int[ShopItems];
@@ -81,7 +82,7 @@ namespace Host
             result.levelTxt = Label("Level", panel);
             result.carsCountTxt = Label("Cars", panel);
             result.nearMissesCountTxt = Label("NearMisses", panel);
-            result.newItemObject = Slide(Ui("NewItem", panel));
+            result.newItemObject = Slide(Btn("NewItem", panel, () => GameManager.Instance.ButtonShowShop()).transform);
             result.newItemImage = Picture("NewItemImage", result.newItemObject.transform);
             result.newBallImage = Picture("NewBallImage", result.newItemObject.transform);
             var doubleCoins = Btn("DoubleCoins", panel, () => result.Button_DoubleCoinsForVideo());
@@ -114,7 +115,7 @@ namespace Host
             for (int i = 0; i < days; i++)
             {
                 var day = Ui("Day" + i, panel);
-                daily.rewards[i] = Label("Reward", day).gameObject;
+                daily.rewards[i] = daily.rewardUnlockCarIDValue[i] > 0 ? Picture("Reward", day).gameObject : Label("Reward", day).gameObject;
                 daily.checkTicks[i] = Picture("Tick", day).gameObject;
                 daily.selections[i] = Picture("Selection", day).gameObject;
             }
