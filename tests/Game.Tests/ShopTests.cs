@@ -62,7 +62,7 @@ namespace Game.Tests
             {
                 play.Do("press Shop", "press Item0", "wait 1");
                 Assert.Equal(1, ObscuredPrefs.GetInt("sis0", 0));
-                Assert.True(play.Host.Buttons["Item0"].GetComponentInChildren<GuiSwitch>().switchEnabled);
+                Assert.True(Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "Item0").GetComponentInChildren<GuiSwitch>().switchEnabled);
             }
         }
     }
