@@ -131,6 +131,7 @@ namespace Game.Tests
                 var again = new Host.GameHost(line => { });
                 again.Boot(prefs);
                 Assert.Equal(coins, CurrencyManager.Instance.coinsValue);
+                again.Quit();
             }
         }
 
