@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Logger;
 using ValtaRo.SDK.Ads.Tapligh;
 
 /// <summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Logger;
 
 namespace ValtaRo.SDK.Ads.Tapligh
 {
