@@ -144,7 +144,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The board shown, the texts in sight and the buttons that can be pressed.
+        /// The board shown, the texts in sight, the buttons that can be pressed and the ad banner.
         /// </summary>
         public void Show()
         {
@@ -152,6 +152,8 @@ namespace Host
             foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (text.enabled && text.color.a > 0f && !string.IsNullOrEmpty(text.text) && InSight(text.transform)) output("  " + text.name + ": " + text.text.Replace("\n", " "));
             output("  buttons: " + string.Join(", ", Buttons.Where(b => InSight(b.Value)).Select(b => b.Key)));
+            var banner = ValvitixBanner.Instance;
+            if (banner != null && banner.ValvitixSmallBanner.activeInHierarchy) output("  banner: " + banner.ValvitixSmallBanner.GetComponent<Renderer>().material.mainTexture.name);
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Host
             Engine.BeginAssets();
             Engine.RegisterPrefab("Prefabs/ScenePrefab", ScenePrefabAsset());
             Engine.RegisterPrefab("LanteraVideoPrefab", LanteraVideoAsset());
+            Engine.RegisterPrefab("ValvitixBannerPrefab", ValvitixBannerAsset());
             Engine.EndAssets();
             Engine.RegisterScene("Levels", () => Node("Levels", null).AddComponent<ScenePrefabsManager>());
             BuildMain();

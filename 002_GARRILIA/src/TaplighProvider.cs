@@ -127,6 +127,7 @@ public class TaplighProvider : MonoBehaviour, IProvider, IAdsProvider, IIntersti
 			if(interstitialCached)
 			{
 				binding.ShowInterstitial();
+				interstitialCached = false;
 				interstitialShown = true;
 			}
 			else if(interstitialCaching)

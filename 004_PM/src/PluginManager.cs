@@ -62,6 +62,7 @@ public static partial class PluginManager
 		LoginInGCFailEvent = null;
 		LoggedOutGC = null;
 		Store.Reset();
+		ResetAds();
 		gameState = PMGameState.MainMenu;
 	}
 
