@@ -455,22 +455,25 @@ public class PluginsBinding : MonoBehaviour
     {
         if (Instance.showDebugLog) { UnityEngine.Debug.Log("[GalmeLor] VideoWatchingCanceled " + bonusType); }
 
-        HideWaitingScreen();
-
         AudioListener.volume = 1;
         Time.timeScale = 1;
 
-        // There is no addCoins case here, so a cancel on the shop path does not tell ShopManager.
         switch (bonusType)
         {
             case BonusType.continueGame:
                 ContinueGameController.Instance.VideoAdFailedOrCancel();
                 break;
 
+            case BonusType.addCoins:
+                ShopManager.Instance.VideoAdFailedOrCancel();
+                break;
+
             case BonusType.doubleCoins:
                 ResultScreenController.Instance.VideoAdFailedOrCancel();
                 break;
         }
+
+        HideWaitingScreen();
 
         bonusType = BonusType.none;
 
@@ -1023,8 +1026,8 @@ public class PluginsBinding : MonoBehaviour
     }
 
     /// <summary>
-    /// After 10 s of waiting, this hides the waiting screen and tells whichever screen is now
-    /// showing that the video failed.
+    /// After 10 s of waiting, this hides the waiting screen, undoes the pause that ShowVideo applied
+    /// and tells whichever screen is now showing that the video failed.
     /// </summary>
     IEnumerator WaitingScreenTimeOut()
     {
@@ -1033,6 +1036,10 @@ public class PluginsBinding : MonoBehaviour
         if (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.waitForPM))
         {
             HideWaitingScreen();
+
+            AudioListener.volume = 1;
+            Time.timeScale = 1;
+            waitForVideoOrOfferWallResponse = false;
 
             if (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.shop))
             {

@@ -56,6 +56,25 @@ namespace Game.Tests
             }
         }
 
+        [Theory]
+        [InlineData("Failed")]
+        [InlineData("Cancelled")]
+        public void AVideoNotWatchedToTheEndBringsTheContinueOfferBack(string end)
+        {
+            using (var play = new Play())
+            {
+                CrashPastFirstPlatform(play);
+                TaplighWrapper.NextVideoEnd = end;
+                play.Do("press Continue", "wait 1.5");
+                Assert.Equal(BoardManager.Board.continueGamePopup, play.Board);
+                Assert.False(GameManager.Instance.gameIsRunning);
+                Assert.Equal(1f, AudioListener.volume);
+                Assert.True(play.Host.Press("Continue"));
+                play.Do("wait 1");
+                Assert.True(GameManager.Instance.gameIsRunning);
+            }
+        }
+
         [Fact]
         public void DoubleCoinsForAVideoSkipTheNextInterstitial()
         {
@@ -72,12 +91,32 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheShopPaysThreeHundredCoinsForAVideo()
+        public void TheShopPaysThreeHundredCoinsForAVideoAndTakesAnotherTryAfterACancel()
         {
             using (var play = new Play())
             {
+                TaplighWrapper.NextVideoEnd = "Cancelled";
                 play.Do("press Shop", "wait 1", "press WatchAd", "wait 1");
                 Assert.Equal(BoardManager.Board.shop, play.Board);
+                Assert.Equal(0, (int)CurrencyManager.Instance.coinsValue);
+                play.Do("press WatchAd", "wait 1");
+                Assert.Equal(300, (int)CurrencyManager.Instance.coinsValue);
+            }
+        }
+
+        [Fact]
+        public void AVideoThatNeverAnswersTimesOutAndUnpausesTheGame()
+        {
+            using (var play = new Play())
+            {
+                TaplighWrapper.NextVideoEnd = null;
+                play.Do("press Shop", "wait 1", "press WatchAd", "wait 1");
+                Assert.Equal(0f, Time.timeScale);
+                play.Do("wait 10");
+                Assert.Equal(BoardManager.Board.shop, play.Board);
+                Assert.Equal(1f, Time.timeScale);
+                Assert.Equal(1f, AudioListener.volume);
+                play.Do("press WatchAd", "wait 1");
                 Assert.Equal(300, (int)CurrencyManager.Instance.coinsValue);
             }
         }
