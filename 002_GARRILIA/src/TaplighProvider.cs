@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Logger;
 using ValtaRo.SDK.Ads.Tapligh;
 
 /// <summary>
@@ -126,6 +127,7 @@ public class TaplighProvider : MonoBehaviour, IProvider, IAdsProvider, IIntersti
 			if(interstitialCached)
 			{
 				binding.ShowInterstitial();
+				interstitialCached = false;
 				interstitialShown = true;
 			}
 			else if(interstitialCaching)

@@ -29,10 +29,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in GameObject.live.ToArray())
-            {
-                go.destroyed = true;
-                foreach (var c in go.components) c.destroyed = true;
-            }
+                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             GameObject.live.Clear();
             MonoBehaviour.all.Clear();
             pendingDestroy.Clear();
