@@ -65,8 +65,8 @@ public class VPlayerCrosspromo : MonoBehaviour
     private void Update()
     {
         // StopCrosspromo clears Playing before stopping the source, so an explicit stop never
-        // raises CpPlaybackEndedEvent.
-        if (Playing && !audioSource.isPlaying)
+        // raises CpPlaybackEndedEvent; a paused source is not an ended song.
+        if (Playing && !Paused && !audioSource.isPlaying)
         {
             CrosspromoEnd();
         }

@@ -71,6 +71,9 @@ namespace Game.Tests
 
             player.PlayCrosspromo();
             Assert.True(player.Playing);
+            player.PauseCrosspromo();
+            Engine.RunFor(1f);
+            player.PauseCrosspromo();
             Engine.RunFor(0.3f);
             Assert.Empty(events.FindAll(e => e == "ended"));
             Engine.RunFor(0.2f);
@@ -81,7 +84,7 @@ namespace Game.Tests
 
             Assert.Equal(new[]
             {
-                "started Night Drive / The Parking Lights", "links https://play.google.com/store/apps/details?id=com.example.radio banner", "ended",
+                "started Night Drive / The Parking Lights", "links https://play.google.com/store/apps/details?id=com.example.radio banner", "resumed", "ended",
                 "started Ring Road / Barrier Queue", "links https://play.google.com/store/apps/details?id=com.example.radio banner"
             }, events);
         }
