@@ -143,10 +143,14 @@ namespace Host
         }
 
         /// <summary>
-        /// A button can be pressed while it is active and interactable, on a board that is shown.
+        /// A button can be pressed while it is active and interactable, on a board that is shown and
+        /// not under a popup board.
         /// </summary>
         static bool InSight(Button button)
         {
+            var popup = BoardManager.Instance.boards[(int)BoardManager.Instance.CurrentBoard];
+            var board = button.GetComponentInParent<BoardAnim>();
+            if (popup.dontHideOther && board != null && board != popup) return false;
             return button.isActiveAndEnabled && button.IsInteractable() && InSight(button.transform);
         }
 
