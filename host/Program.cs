@@ -4,7 +4,7 @@ namespace Host
 {
     /// <summary>
     /// Starts the game on the engine stand-in and plays it from typed commands:
-    /// tap X Y, hold X Y SECONDS, press BUTTON, key KEY, wait SECONDS, pause, resume, show, quit.
+    /// tap X Y, hold X Y SECONDS [X2 Y2], press BUTTON, key KEY, wait SECONDS, pause, resume, show, quit.
     /// </summary>
     public static class Program
     {
