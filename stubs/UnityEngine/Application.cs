@@ -22,7 +22,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
-        public static string persistentDataPath { get { return Folder("data"); } }
 
         static string Folder(string name)
         {
@@ -50,13 +49,10 @@ namespace UnityEngine
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
-        public static int sleepTimeout { get; set; }
     }
 
     public static partial class SystemInfo
     {
         public static string operatingSystem { get; set; } = "Android OS 11 / API-30";
-        public static string deviceModel { get { return "Stand-in device"; } }
-        public static string deviceUniqueIdentifier { get { return "00000000-0000-0000-0000-000000000000"; } }
     }
 }

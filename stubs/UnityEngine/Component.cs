@@ -158,9 +158,5 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add(new Engine.Invocation(methodName, Time.time + time, repeatRate)); }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -17,13 +17,12 @@ namespace UnityEngine
         Transform transformValue;
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name, params Type[] components) : this(name)
         {
             foreach (var t in components) AddComponent(t);
         }
 
-        internal GameObject(string name, bool activate)
+        public GameObject(string name)
         {
             this.name = name;
             isAsset = Engine.BuildingAssets;

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
@@ -28,9 +27,6 @@ namespace UnityEngine
         static Vector2 pointer, lastPointer;
         static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static void SetPointer(bool down, Vector2 screenPosition)
         {
@@ -44,7 +40,7 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down)
         {
             if (down && keysHeld.Add(key)) keysDown.Add(key);
-            if (!down && keysHeld.Remove(key)) keysUp.Add(key);
+            if (!down) keysHeld.Remove(key);
         }
 
         internal static void EndFrame()
@@ -52,7 +48,6 @@ namespace UnityEngine
             pressedThisFrame = releasedThisFrame = false;
             lastPointer = pointer;
             keysDown.Clear();
-            keysUp.Clear();
         }
 
         internal static void Reset()
@@ -60,7 +55,6 @@ namespace UnityEngine
             pointerDown = pressedThisFrame = releasedThisFrame = false;
             keysHeld.Clear();
             keysDown.Clear();
-            keysUp.Clear();
         }
 
         public static Vector3 mousePosition { get { return new Vector3(pointer.x, pointer.y, 0f); } }
@@ -69,9 +63,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && releasedThisFrame; }
         public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || keysDown.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        public static bool anyKey { get { return keysHeld.Count > 0 || pointerDown; } }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || pressedThisFrame; } }
 
         public static int touchCount { get { return pointerDown || pressedThisFrame || releasedThisFrame ? 1 : 0; } }
         public static Touch GetTouch(int index)
@@ -79,7 +70,7 @@ namespace UnityEngine
             if (index != 0 || touchCount == 0) throw new ArgumentException("Index out of bounds.");
             var phase = pressedThisFrame ? TouchPhase.Began : releasedThisFrame ? TouchPhase.Ended
                 : pointer != lastPointer ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - lastPointer, phase = phase, tapCount = 1 };
+            return new Touch { fingerId = 0, position = pointer, deltaPosition = pointer - lastPointer, phase = phase };
         }
         public static Touch[] touches { get { return touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) }; } }
     }

@@ -15,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] string objectName;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return instanceId; }
         public override int GetHashCode() { return instanceId; }
@@ -94,7 +93,7 @@ namespace UnityEngine
 
         static GameObject CopyHierarchy(GameObject source, Dictionary<object, object> map)
         {
-            var copy = new GameObject(source.name, false);
+            var copy = new GameObject(source.name);
             copy.activeSelfValue = source.activeSelf;
             copy.layer = source.layer;
             copy.tag = source.tag;
@@ -176,6 +175,4 @@ namespace UnityEngine
             return clone;
         }
     }
-
-    public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
 }

@@ -70,7 +70,6 @@ namespace UnityEngine.SceneManagement
                 Engine.CurrentSceneHandle = handle;
                 try { build(); }
                 finally { Engine.CurrentSceneHandle = previous; }
-                Time.LevelLoaded();
                 sceneLoaded?.Invoke(new Scene(handle), mode);
                 op.Complete();
             });
