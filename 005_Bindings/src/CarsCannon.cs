@@ -371,6 +371,7 @@ public class CarsCannon : MonoBehaviour
         // Cooldown is set before the parking lookup, so a failed lookup still throttles the next
         // shot.
         nextShowTime = Time.time + shotInterval;
+        CancelInvoke("ShootCar");
 
         Transform targetParkingPlaceTrans = null;
         

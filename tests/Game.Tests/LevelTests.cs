@@ -38,6 +38,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHoldBegunInTheCooldownFiresOneCarWhenItEnds()
+        {
+            using (var play = new Play(1))
+            {
+                for (int i = 0; i < 600 && !play.Platform(0).szlaban.IsGreen; i++) Engine.Step();
+                play.Do("tap 0.5 0.4", "hold 0.5 0.4 0.2");
+                Assert.Equal(1, CarsCannon.Instance.GetParkedCars());
+            }
+        }
+
+        [Fact]
         public void TrainsTurnAndTheRunStartsOnlyWhileTheBarrierIsGreen()
         {
             using (var play = new Play(4))
