@@ -56,6 +56,7 @@ public class FallingBallSfxManager : MonoBehaviour {
 		}
 
 		UpdateSfxObject();
+		UpdateVibrationObject();
 	}
 
 	/// <summary>

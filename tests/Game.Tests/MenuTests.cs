@@ -32,6 +32,12 @@ namespace Game.Tests
                 Assert.Equal(40, Vibrator.Vibrations.Last());
                 play.Do("tap 0.5 0.4");
                 Assert.True(sources[(int)FallingBallSfxManager.ClipType.shootCar].isPlaying);
+                play.Host.Boot(play.Prefs);
+                play.Do("wait 3", "press VibrationOn");
+                play.Host.Boot(play.Prefs);
+                play.Do("wait 3");
+                Assert.False(play.Host.Press("VibrationOn"));
+                Assert.True(play.Host.Press("VibrationOff"));
             }
         }
 
