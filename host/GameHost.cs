@@ -151,7 +151,21 @@ namespace Host
             var popup = BoardManager.Instance.boards[(int)BoardManager.Instance.CurrentBoard];
             var board = button.GetComponentInParent<BoardAnim>();
             if (popup.dontHideOther && board != null && board != popup) return false;
-            return button.isActiveAndEnabled && button.IsInteractable() && InSight(button.transform);
+            return button.isActiveAndEnabled && button.IsInteractable() && InSight(button.transform) && !UnderLock(button.transform);
+        }
+
+        /// <summary>
+        /// The shop's lock overlay, while shown, covers what was laid before it on its panel.
+        /// </summary>
+        static bool UnderLock(Transform t)
+        {
+            var shop = ShopManager.Instance;
+            if (shop == null || !shop.lockedShopScreenImageAnim.show) return false;
+            var dimmer = shop.lockedShopScreenImageAnim.transform;
+            while (t != null && t.parent != dimmer.parent) t = t.parent;
+            for (int i = 0; t != null && dimmer.parent.GetChild(i) != dimmer; i++)
+                if (dimmer.parent.GetChild(i) == t) return true;
+            return false;
         }
 
         /// <summary>

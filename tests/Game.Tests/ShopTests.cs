@@ -40,6 +40,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLockOfAPageAboveTheLevelCoversBuyRandom()
+        {
+            using (var play = new Play())
+            {
+                ObscuredPrefs.SetInt("coins", 1000);
+                play.Do("press Shop", "hold 0.8 0.5 0.5 0.2 0.5", "wait 1");
+                Assert.Equal("REACH LEVEL 5\nTO UNLOCK", ShopManager.Instance.lockedShopScreenTxt.text);
+                Assert.False(play.Host.Press("BuyRandom"));
+                Assert.True(play.Host.Press("ShopBack"));
+            }
+        }
+
+        [Fact]
         public void OpenedFromTheResultScreenBackReturnsThereWithItsNextButton()
         {
             using (var play = new Play(1))
