@@ -1029,8 +1029,8 @@ public class PluginsBinding : MonoBehaviour
     }
 
     /// <summary>
-    /// After 10 s of waiting, this hides the waiting screen, undoes the pause that ShowVideo applied
-    /// and tells whichever screen is now showing that the video failed.
+    /// After 10 s of waiting, this undoes the pause that ShowVideo applied, tells the screen it
+    /// returns to that the video failed and hides the waiting screen.
     /// </summary>
     IEnumerator WaitingScreenTimeOut()
     {
@@ -1038,21 +1038,26 @@ public class PluginsBinding : MonoBehaviour
 
         if (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.waitForPM))
         {
-            HideWaitingScreen();
-
             AudioListener.volume = 1;
             Time.timeScale = 1;
             waitForVideoOrOfferWallResponse = false;
 
-            if (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.shop))
+            if (backFromWaitingScreen == BoardManager.Board.shop)
             {
                 ShopManager.Instance.VideoAdFailedOrCancel();
             }
             else
-            if (BoardManager.Instance.CurrentBoardIs(BoardManager.Board.continueGamePopup))
+            if (backFromWaitingScreen == BoardManager.Board.continueGamePopup)
             {
                 ContinueGameController.Instance.VideoAdFailedOrCancel();
             }
+            else
+            if (backFromWaitingScreen == BoardManager.Board.resultScreen)
+            {
+                ResultScreenController.Instance.VideoAdFailedOrCancel();
+            }
+
+            HideWaitingScreen();
         }
     }
 }

@@ -59,13 +59,14 @@ namespace Game.Tests
         [Theory]
         [InlineData("Failed")]
         [InlineData("Cancelled")]
+        [InlineData(null)]
         public void AVideoNotWatchedToTheEndBringsTheContinueOfferBack(string end)
         {
             using (var play = new Play())
             {
                 CrashPastFirstPlatform(play);
                 TaplighWrapper.NextVideoEnd = end;
-                play.Do("press Continue", "wait 1.5");
+                play.Do("press Continue", end == null ? "wait 11" : "wait 1.5");
                 Assert.Equal(BoardManager.Board.continueGamePopup, play.Board);
                 Assert.False(GameManager.Instance.gameIsRunning);
                 Assert.Equal(1f, AudioListener.volume);
@@ -118,6 +119,20 @@ namespace Game.Tests
                 Assert.Equal(1f, AudioListener.volume);
                 play.Do("press WatchAd", "wait 1");
                 Assert.Equal(300, (int)CurrencyManager.Instance.coinsValue);
+            }
+        }
+
+        [Fact]
+        public void ADoubleCoinsVideoThatNeverAnswersBringsTheResultScreenBack()
+        {
+            using (var play = new Play())
+            {
+                WinFirstLevel(play);
+                TaplighWrapper.NextVideoEnd = null;
+                play.Do("press DoubleCoins", "wait 12");
+                Assert.Equal(BoardManager.Board.resultScreen, play.Board);
+                Assert.True(ResultScreenController.Instance.showDoubleCoinsObject.show);
+                Assert.True(play.Host.Press("Next"));
             }
         }
 
