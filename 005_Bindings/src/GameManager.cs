@@ -28,6 +28,7 @@ public class GameManager : MonoBehaviour {
 	public List<FallingBall> balls = new List<FallingBall>(); 
 	private FallingBall currentActiveBall = null;
 	private Vector3 gameOverPos;
+	private FallingBall gameOverBall;
 	public bool allowTapToDrive = false;
 	private float nextUpdateCurrentActiveBallTime = 0f;
 
@@ -125,6 +126,7 @@ public class GameManager : MonoBehaviour {
 
 	public void GameOver(Vector3 pos, FallingBall ball) {
 		gameOverPos = pos;
+		gameOverBall = ball;
 		GameOver();
 	}
 	/// <summary>
@@ -231,6 +233,7 @@ public class GameManager : MonoBehaviour {
 		gameOver = false;
 		gameWin = false;
 
+		if(gameOverBall != null) gameOverBall.ContinueGame(gameOverPos);
 
 		if(OnGameContinue != null) OnGameContinue();
 

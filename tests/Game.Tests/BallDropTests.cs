@@ -78,7 +78,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBallFallsPopsBubblesTakesCoinsAndAnObstacleEndsTheRun()
+        public void TheBallFallsPopsBubblesTakesCoinsAnObstacleEndsTheRunAndAContinueBringsItBack()
         {
             using (var play = new Play(toMenu: false))
             {
@@ -104,6 +104,7 @@ namespace Game.Tests
                 Assert.Same(ball, GameManager.Instance.CurrentActiveBall);
                 play.Do("tap 0.5 0.4");
                 Assert.True(ball.IsInGame());
+                LevelManager.currentLevelChunkID = 1;
                 Hold(1.5f);
                 Assert.False(bubble.activeSelf);
                 Assert.Equal(1, PointsManager.Instance.points);
@@ -120,6 +121,9 @@ namespace Game.Tests
                 Assert.True(System.Math.Abs(debrisY - 80f) < 2f);
                 play.Do("wait 0.5");
                 Assert.True(debris.transform.GetChild(0).position.y < debrisY - 1f);
+                play.Do("press Continue", "wait 1");
+                Assert.True(GameManager.Instance.IsAnyBallInGame());
+                Assert.True(ball.transform.position.y < 81f);
             }
         }
 
