@@ -96,6 +96,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AfterASignOutTheNextSignInWeighsTheCloudCopy()
+        {
+            // A host boot in this process clears the sign-in events; the storage's start subscribes anew.
+            PluginManager.Reset();
+            typeof(AndroidNativeDataStorage).GetMethod("Init", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+            PluginManager.GameCenterLogIn();
+            Engine.RunFor(0.1f);
+            NativeDataStorage.SetInt("level", 13);
+            SaveCoins(505);
+            PluginManager.GameCenterLogOut();
+            NativeDataStorage.SetInt("level", 2);
+            NativeDataStorage.Synchronize();
+            object cloudCoins = null;
+            NativeDataStorage.ResolveConflict = (local, cloud, choose) => { cloudCoins = cloud["coins"]; choose(cloud); };
+            PluginManager.GameCenterLogIn();
+            Engine.RunFor(0.1f);
+            Assert.Equal(505, cloudCoins);
+            Assert.Equal(13, NativeDataStorage.GetInt("level"));
+        }
+
+        [Fact]
         public void ASaveTheCloudRefusesReportsSaveFailed()
         {
             SignIn();

@@ -201,8 +201,9 @@ namespace ValtaRo.SDK.NativeDataStorageUtils
         }
 
         /// <summary>
-        /// Skipped entirely when cloud save is disabled; otherwise the account is forgotten and
-        /// offline data cleared before saving, so the emptied prefs are what get written.
+        /// Skipped entirely when cloud save is disabled; otherwise the account and the last save time
+        /// are forgotten and offline data cleared before saving, so the emptied prefs are what get
+        /// written and the next sign-in weighs the cloud copy as a first one does.
         /// </summary>
         private static void TurnOfflineMode (){
             if (!AndroidGameCenterProvider.IsCloudSaveEnabled) {
@@ -210,6 +211,7 @@ namespace ValtaRo.SDK.NativeDataStorageUtils
             }
             // Cloud Save
             accountName = "";
+            LastTimeSave = DateTime.MinValue;
             PlayerPrefs.SetString (accunntNameKey, accountName);
             AndroidNativeDataStorageData.OfflineDictionary.Clear ();
             NativeDataStorage.SetState (NativeDataStorage.SystemState.OfflineMode);
