@@ -7,7 +7,7 @@ namespace Host
         /// <summary>
         /// The in-house banner: its own orthographic camera over a 3-unit-high portrait view, set
         /// apart from the level, and its parts on layer 31. The top-left point spans the screen, so the
-        /// small banner is placed in fractions of it: the iPhone entry puts it at the bottom centre.
+        /// small banner is placed in fractions of it: the portrait iPhone entry puts it along the bottom.
         /// </summary>
         static GameObject ValvitixBannerAsset()
         {
@@ -15,7 +15,7 @@ namespace Host
             var banner = Add<ValvitixBanner>(root);
             banner.actDeviceType = ValvitixBanner.DeviceType.IPHONE3GS;
             banner.ValvitixCamera = Add<Camera>(root);
-            banner.ValvitixCamera.orthographicSize = 1.5f;
+            banner.landscapeOrientation = false;
             var screen = new Vector3(3f * Screen.width / Screen.height, 3f, 1f);
             banner.ValvitixScreen = Add<MeshRenderer>(BannerPart("Screen", root.transform, new Vector3(0f, 0f, 11f), screen)).gameObject;
             banner.ValvitixFullScreenBanner = Add<MeshRenderer>(BannerPart("FullScreenBanner", root.transform, new Vector3(0f, 0f, 10f), screen)).gameObject;

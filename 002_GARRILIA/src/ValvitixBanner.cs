@@ -141,6 +141,7 @@ public class ValvitixBanner : MonoBehaviour
 	void Awake () 
 	{
 		DiscoverDeviceType();
+		SetScreenSize();
 		
 		DontDestroyOnLoad(gameObject);
 		// Hides every banner object at startup.

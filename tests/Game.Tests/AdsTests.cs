@@ -169,6 +169,17 @@ namespace Game.Tests
                 Assert.False(BannerShown);
         }
 
+        [Fact]
+        public void TheBannerLiesAlongTheBottomAndATapOnItClosesIt()
+        {
+            using (var play = new Play(1))
+            {
+                play.Do("tap 0.1 0.03");
+                Assert.False(BannerShown);
+                Assert.Equal(BoardManager.Board.mainMenu, play.Board);
+            }
+        }
+
         static Play WithConfig(string from, string to)
         {
             var play = new Play(1, false);
