@@ -1,4 +1,6 @@
-// Stand-in for CodeStage Anti-Cheat's ObscuredTypes: the values are kept plain; ObscuredPrefs stores through PlayerPrefs.
+// Stand-in for CodeStage Anti-Cheat's ObscuredTypes: the values are kept plain; ObscuredPrefs stores them obscured through PlayerPrefs.
+using System;
+using System.Text;
 using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
@@ -16,9 +18,31 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
     public static class ObscuredPrefs
     {
-        public static int GetInt(string key, int defaultValue) { return PlayerPrefs.GetInt(key, defaultValue); }
-        public static void SetInt(string key, int value) { PlayerPrefs.SetInt(key, value); }
-        public static string GetString(string key, string defaultValue) { return PlayerPrefs.GetString(key, defaultValue); }
-        public static void SetString(string key, string value) { PlayerPrefs.SetString(key, value); }
+        const string CryptoKey = "e806f6";
+
+        public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(Read(key, "i"), out v) ? v : defaultValue; }
+        public static void SetInt(string key, int value) { Write(key, "i" + value); }
+        public static string GetString(string key, string defaultValue) { return Read(key, "s") ?? defaultValue; }
+        public static void SetString(string key, string value) { Write(key, "s" + value); }
+
+        static byte[] Xor(byte[] bytes)
+        {
+            for (int i = 0; i < bytes.Length; i++) bytes[i] ^= (byte)CryptoKey[i % CryptoKey.Length];
+            return bytes;
+        }
+
+        static void Write(string key, string value)
+        {
+            PlayerPrefs.SetString(key, Convert.ToBase64String(Xor(Encoding.UTF8.GetBytes(key + ":" + value))));
+        }
+
+        static string Read(string key, string type)
+        {
+            string stored = PlayerPrefs.GetString(key);
+            var bytes = new byte[stored.Length];
+            if (!Convert.TryFromBase64String(stored, bytes, out int length)) return null;
+            string text = Encoding.UTF8.GetString(Xor(bytes), 0, length);
+            return text.StartsWith(key + ":" + type, StringComparison.Ordinal) ? text.Substring(key.Length + 1 + type.Length) : null;
+        }
     }
 }

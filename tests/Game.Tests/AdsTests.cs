@@ -1,4 +1,5 @@
 using System;
+using CodeStage.AntiCheat.ObscuredTypes;
 using JavaStandIns;
 using UnityEngine;
 using Xunit;
@@ -27,7 +28,7 @@ namespace Game.Tests
 
         static void WinFirstLevel(Play play)
         {
-            PlayerPrefs.SetString("dbr", DateTime.Now.Date.ToString());
+            ObscuredPrefs.SetString("dbr", DateTime.Now.Date.ToString());
             Assert.True(play.TapUntil(() => play.Board == BoardManager.Board.resultScreen, 100));
             play.Do("wait 3");
         }
@@ -141,7 +142,7 @@ namespace Game.Tests
         {
             using (var play = new Play(1))
             {
-                PlayerPrefs.SetInt("nds", 1);
+                ObscuredPrefs.SetInt("nds", 1);
                 play.Host.Boot(play.Prefs);
                 play.Do("wait 3");
                 Assert.Equal(BoardManager.Board.mainMenu, play.Board);

@@ -23,8 +23,8 @@ namespace Game.Tests
             if (level > 0)
             {
                 UnityEngine.PlayerPrefs.UseFile(Prefs);
-                UnityEngine.PlayerPrefs.SetInt("currentLevelID", level);
-                UnityEngine.PlayerPrefs.SetString("dbr", DateTime.Now.Date.ToString());
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetInt("currentLevelID", level);
+                CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.SetString("dbr", DateTime.Now.Date.ToString());
             }
             Host = new GameHost(Output.Add);
             Host.Boot(Prefs, afterReset);
