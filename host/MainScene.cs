@@ -348,7 +348,7 @@ namespace Host
             var canvasRect = root.AddComponent<RectTransform>();
             canvasRect.sizeDelta = new Vector2(1080f, 1920f);
             root.AddComponent<Canvas>();
-            var container = Ui("Container", canvasRect, 0f, 0f, 276f, 444f);
+            var container = Ui("Container", canvasRect, 0f, 0f, 276f, 316f);
             var ad = container.gameObject.AddComponent<Lantera.LanteraVideoAd>();
             Set(ad, "container", container);
             Set(ad, "cGroup", container.gameObject.AddComponent<CanvasGroup>());

@@ -201,7 +201,8 @@ namespace Lantera
 
         void SetSize(VideoSize size)
         {
-            SetSize(new Vector2(size.width, size.height));
+            videoTexture.GetComponent<RectTransform>().sizeDelta = new Vector2(videoTexture.GetComponent<RectTransform>().sizeDelta.x, (int)size);
+            container.sizeDelta = new Vector2((int)size + 2 * margin, (int)size + 2 * margin + titleSectionHeight);
         }
 
         //Custom size:

@@ -1,20 +1,11 @@
 namespace Lantera
 {
     /// <summary>
-    /// The size the video is shown at, in pixels wide by high.
+    /// The size the video is shown at, in pixels: the video's height and its container's sides.
     /// </summary>
-    public struct VideoSize
+    public enum VideoSize
     {
-        public static readonly VideoSize Size256x384 = new VideoSize(256, 384);
-
-        public readonly int width;
-        public readonly int height;
-
-        public VideoSize(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        Size256x384 = 256
     }
 
     public enum VideoAnchorPosition
