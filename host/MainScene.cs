@@ -198,6 +198,7 @@ namespace Host
             cars.wowTxtText = Label("Wow", gameplay);
             cars.wowTxtAnim = Slide(cars.wowTxtText.transform);
             cars.firstCarObject = CarObject(cannon.transform);
+            cars.buforLength = 42;
             var nearMiss = managers.AddComponent<NearMissAnimManager>();
             var nearMissTxt = Ui("NearMiss", canvas);
             nearMissTxt.gameObject.AddComponent<NearMissTxtAnim>();

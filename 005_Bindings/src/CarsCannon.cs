@@ -22,7 +22,7 @@ public class CarsCannon : MonoBehaviour
     /// Number of pooled cars; must be at least carsQueueCount plus the cars parked on a platform,
     /// or GetCarNotQueuedAndNotUsed returns null.
     /// </summary>
-    public int buforLength = 42;
+    public int buforLength = 32;
     public GameObject firstCarObject;
     private Car[] carsBufor;
     private int buforIndex = 0;
