@@ -54,7 +54,7 @@ public class ValvitixCameraScript : MonoBehaviour {
 		
 		if (valvitixCamera != null && newCamSize != valvitixCamera.orthographicSize) {
 			if(GARRILIA.Utils.BBLogger.DEBUG) {
-				GARRILIA.Utils.BBLogger.Info("Screen size changed. New camera size: " + newCamSize + " (was: " + valvitixCamera.orthographicSize + "). Time: " + Time.time);
+				GARRILIA.Utils.BBLogger.Info("Screen size changed. New camera size: " + newCamSize + " (was: " + valvitixCamera.orthographicSize + "). Time: " + Time.time, this);
 			}
 			valvitixCamera.orthographicSize = newCamSize;
 

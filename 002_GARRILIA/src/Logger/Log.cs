@@ -14,6 +14,11 @@ namespace Logger
             if (DEBUG) Debug.Log(message);
         }
 
+        public static void Info(string message, Object context)
+        {
+            if (DEBUG) Debug.Log(message, context);
+        }
+
         public static void InfoFormat(string format, params object[] args)
         {
             if (DEBUG) Debug.Log(string.Format(format, args));
