@@ -23,7 +23,6 @@ public class PMConsentManager : MonoBehaviour {
 
     public void NativeConsentClose(string empty) {
         if (BBLogger.DEBUG) BBLogger.Info("PMWKTagsManager : NativeConsentClose");
-        PlayerPrefs.SetInt("PM_NATIVE_CONSENT_CLOSED", 1);
         if (NativeConsentCloseEvent != null) {
             NativeConsentCloseEvent();
         }

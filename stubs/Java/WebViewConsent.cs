@@ -13,7 +13,6 @@ namespace JavaStandIns
         /// reported once the timeout has passed.
         /// </summary>
         public static string UserChoice = "1";
-        public static bool InitialPopup;
         public static readonly List<string> Shown = new List<string>();
 
         public static void Show(string url, float timeout)
@@ -29,12 +28,13 @@ namespace JavaStandIns
             Engine.UnitySendMessage("PMConsentManager", "ConsentClose", "");
         }
 
-        public static void SetInitialPopup(bool isInitial) { InitialPopup = isInitial; }
+        public static void SetInitialPopup(bool isInitial) { }
 
         public static void ShowNativePopup(string title, string message, string accept, string privacy, string tos, string privacyURL, string tosURL)
         {
             Shown.Add(title);
             Engine.Log(LogType.Log, "[device] consent popup " + title + ": " + message + " [" + accept + "]");
+            PlayerPrefs.SetInt("PM_NATIVE_CONSENT_CLOSED", 1);
             Engine.UnitySendMessage("PMConsentManager", "NativeConsentClose", "");
         }
     }
