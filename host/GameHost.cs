@@ -41,14 +41,14 @@ namespace Host
             Engine.Step();
         }
 
-        /// <summary>
-        /// As in Unity, quitting then destroys every object, so what they subscribed to lets go of them.
-        /// </summary>
         void Print(LogType type, string message)
         {
             output(type == LogType.Log ? message : type + ": " + message);
         }
 
+        /// <summary>
+        /// As in Unity, quitting then destroys every object, so what they subscribed to lets go of them.
+        /// </summary>
         public void Quit()
         {
             Engine.Quit();

@@ -178,7 +178,7 @@ public class GuiRectAnim: MonoBehaviour, IShowable {
 		if(myButton && !dontChangeButton)
 			myButton.interactable = false;
 		Hide();
-		// Translate adds hidePos to the current position as a world-space offset.
+		// Jumps straight to the hidden position, in local space.
 		trans.localPosition = hidePosLocal;
 		if(disableObjectOnHide)
 			gameObject.SetActive(false);
