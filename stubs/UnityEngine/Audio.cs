@@ -6,7 +6,6 @@ namespace UnityEngine
     public partial class AudioClip : Object
     {
         public float length { get; internal set; } = 1f;
-        public int samples { get; internal set; }
         public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
     }
 
@@ -15,7 +14,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool mute;
         public bool loop;
         public bool playOnAwake = true;
         float startedAt = -1f;
@@ -51,6 +49,5 @@ namespace UnityEngine
     public static partial class AudioListener
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 }

@@ -21,9 +21,8 @@ namespace UnityEngine
         internal class Invocation
         {
             internal readonly string method;
-            internal float at;
-            internal readonly float repeat;
-            internal Invocation(string method, float at, float repeat) { this.method = method; this.at = at; this.repeat = repeat; }
+            internal readonly float at;
+            internal Invocation(string method, float at) { this.method = method; this.at = at; }
         }
 
         public static void Reset()
@@ -114,8 +113,7 @@ namespace UnityEngine
             foreach (var inv in b.invokes.ToArray())
             {
                 if (inv.at > Time.time) continue;
-                if (inv.repeat > 0f) inv.at += inv.repeat;
-                else b.invokes.Remove(inv);
+                b.invokes.Remove(inv);
                 if (b.destroyed) return;
                 b.CallMessage(inv.method);
             }

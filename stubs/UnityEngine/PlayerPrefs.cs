@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
 
         public static void Save()
         {

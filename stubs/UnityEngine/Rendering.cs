@@ -7,7 +7,6 @@ namespace UnityEngine
     public partial class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public partial class Texture : Object
@@ -53,7 +52,6 @@ namespace UnityEngine
         public float GetFloat(string property) { return floats.TryGetValue(property, out var v) ? v : 0f; }
         public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
         public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out var v) ? v : default(Color); }
-        public bool HasProperty(string property) { return property == "_Color" || floats.ContainsKey(property) || colors.ContainsKey(property); }
         public void SetInt(string property, int value) { SetFloat(property, value); }
         public int GetInt(string property) { return (int)GetFloat(property); }
         public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else textures[property] = value; }
@@ -102,12 +100,11 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
     public partial class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
         public void Clear() { }
     }
 
@@ -121,7 +118,6 @@ namespace UnityEngine
     public partial class MeshFilter : Component
     {
         public Mesh mesh;
-        public Mesh sharedMesh;
     }
 
     public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
@@ -173,13 +169,6 @@ namespace UnityEngine
             return transform.TransformPoint(local);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 world)
-        {
-            var local = transform.InverseTransformPoint(world);
-            float h = HalfHeight(local.z), w = h * Screen.width / Screen.height;
-            return new Vector3((local.x / w + 1f) * 0.5f * Screen.width, (local.y / h + 1f) * 0.5f * Screen.height, local.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 p)
         {
             if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
@@ -188,12 +177,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     public partial class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
         public int sortingOrder;
         public float scaleFactor = 1f;
     }
@@ -216,7 +201,6 @@ namespace UnityEngine
         public void Stop(bool withChildren) { isPlaying = false; }
         public void Clear() { }
         public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
     }
 
     public partial class Animator : Behaviour
@@ -228,12 +212,6 @@ namespace UnityEngine
     public partial class GUIStyle
     {
         public int fontSize;
-        public GUIStyleState normal = new GUIStyleState();
-    }
-
-    public partial class GUIStyleState
-    {
-        public Color textColor;
     }
 }
 

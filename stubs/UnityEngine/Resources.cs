@@ -27,7 +27,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(content); } }
     }
 }
 

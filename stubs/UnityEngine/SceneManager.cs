@@ -15,9 +15,7 @@ namespace UnityEngine.SceneManagement
         public string name { get { return nameValue; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
         public bool IsValid() { return handle > 0; }
-        public bool isLoaded { get { return SceneManager.loaded.ContainsKey(handle); } }
         public int buildIndex { get { return handle - 1; } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects()
         {
             int h = handle;

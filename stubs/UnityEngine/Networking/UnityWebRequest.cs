@@ -20,7 +20,6 @@ namespace UnityEngine.Networking
         public const string kHttpVerbPOST = "POST";
         public static readonly Dictionary<string, string> HostMap = ReadHostMap(Environment.GetEnvironmentVariable("GAME_HOST_MAP"));
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false, AllowAutoRedirect = false }) { Timeout = Timeout.InfiniteTimeSpan };
-        readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
         UnityWebRequestAsyncOperation operation;
         volatile bool disposed;
@@ -49,8 +48,6 @@ namespace UnityEngine.Networking
             return request;
         }
 
-        public void SetRequestHeader(string name, string value) { headers[name] = value; }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
@@ -67,11 +64,6 @@ namespace UnityEngine.Networking
             {
                 message.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
                 message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType ?? "application/octet-stream");
-            }
-            foreach (var h in headers)
-            {
-                if (message.Content != null && message.Content.Headers.Contains(h.Key)) message.Content.Headers.Remove(h.Key);
-                if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value)) message.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
             if (timeout > 0) cancel.CancelAfter(TimeSpan.FromSeconds(timeout));
             Interlocked.Increment(ref Engine.pendingIO);

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
     }
 }
@@ -33,9 +31,7 @@ namespace UnityEngine.UI
     public partial class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
 
     public partial class MaskableGraphic : Graphic { }

@@ -26,7 +26,6 @@ namespace UnityEngine.Video
         [NonSerialized] Texture videoTexture;
 
         public double length { get { return 3.0; } }
-        public bool isPrepared { get { return prepared; } }
         public bool isPlaying { get { return playing; } }
         public double time { get { return playing ? position + (Time.unscaledTime - startedAt) : position; } }
         public Texture texture { get { return videoTexture; } }
