@@ -9,12 +9,10 @@ namespace JavaStandIns
     [JavaClass("com.valvitix.pm.LocalNotifications")]
     public static class LocalNotifications
     {
-        public static bool PushRegistered;
         public static readonly List<KeyValuePair<DateTime, string>> Scheduled = new List<KeyValuePair<DateTime, string>>();
 
         public static void registerPush()
         {
-            PushRegistered = true;
             Engine.Log(LogType.Log, "[device] registered for push");
         }
 

@@ -2,7 +2,5 @@ namespace Valtanix.Plugins.Social
 {
     public class FacebookLoginResult
     {
-        public string UserId;
-        public string AccessToken;
     }
 }

@@ -2,7 +2,5 @@ namespace Valtanix.FilteredLogger.Config
 {
     public class CategoryConfig
     {
-        public string Name;
-        public Severity TypeFilter;
     }
 }

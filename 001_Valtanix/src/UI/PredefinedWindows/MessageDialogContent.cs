@@ -2,8 +2,5 @@ namespace Valtanix.UI.PredefinedWindows
 {
     public class MessageDialogContent
     {
-        public string Title;
-        public string Text;
-        public string[] Buttons;
     }
 }
