@@ -111,6 +111,9 @@ namespace Game.Tests
             SignIn();
             Reinitialize();
             SaveCoins(5);
+            AndroidNativeDataStorageData.OfflineDictionary.Clear();
+            Reinitialize();
+            Assert.Equal(5, NativeDataStorage.GetInt("coins"));
             NativeDataStorage.ResetValues();
             Engine.RunFor(0.1f);
             Reinitialize();

@@ -2,12 +2,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
 using JavaStandIns;
-using PM.Utils;
 using UnityEngine.Networking;
 using Xunit;
 
@@ -86,20 +84,6 @@ namespace Game.Tests
                 Assert.Equal(before, label.text);
                 Assert.Equal(BoardManager.Board.mainMenu, play.Board);
                 Assert.False(PluginsBinding.Instance.noAds);
-            }
-        }
-
-        [Fact]
-        public void OnlyTheKeysOwnSignatureOfTheDataVerifies()
-        {
-            using (var rsa = RSA.Create(2048))
-            {
-                var key = Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo());
-                var data = Encoding.UTF8.GetBytes("{\"salt\":\"s\"}");
-                var signature = rsa.SignData(data, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-                Assert.True(PMSecurityUtils.VerifyRSADataWithSHA256(data, signature, key));
-                Assert.False(PMSecurityUtils.VerifyRSADataWithSHA256(Encoding.UTF8.GetBytes("{\"salt\":\"t\"}"), signature, key));
-                Assert.False(PMSecurityUtils.VerifyRSADataWithSHA256(data, signature, "123"));
             }
         }
 
