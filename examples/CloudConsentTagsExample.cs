@@ -104,7 +104,6 @@ namespace Examples
             PMWKTagsBinding.LoadWebView("https://tags.example/offer");
             SystemInfo.operatingSystem = os;
             PMWKTagsBinding.LoadWebView("https://tags.example/offer");
-            Console.WriteLine("on " + os + " the web view hook takes the URL (empty on this platform)");
         }
     }
 }
