@@ -1,4 +1,4 @@
-// Stand-in for CodeStage Anti-Cheat's ObscuredTypes: the values are kept plain; ObscuredPrefs stores them obscured through PlayerPrefs.
+// Stand-in for CodeStage Anti-Cheat's ObscuredTypes: ObscuredInt keeps its value plain; ObscuredPrefs stores values obscured through PlayerPrefs.
 using System;
 using System.Text;
 using UnityEngine;
@@ -18,7 +18,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
     public static class ObscuredPrefs
     {
-        const string CryptoKey = "e806f6";
+        const string CryptoKey = "parking-stand-in";
 
         public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(Read(key, "i"), out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Write(key, "i" + value); }

@@ -190,6 +190,7 @@ namespace Game.Tests
         {
             using (var play = new Play(1))
             {
+                Assert.True(BannerShown);
                 play.Do("tap 0.1 0.03");
                 Assert.False(BannerShown);
                 Assert.Equal(BoardManager.Board.mainMenu, play.Board);
