@@ -11,8 +11,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredInt(int value) { this.value = value; }
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.value; }
-        public static ObscuredInt operator ++(ObscuredInt v) { return new ObscuredInt(v.value + 1); }
-        public static ObscuredInt operator --(ObscuredInt v) { return new ObscuredInt(v.value - 1); }
         public override string ToString() { return value.ToString(); }
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's audio: a source plays its clip for the clip's length; nothing is heard.
 namespace UnityEngine
 {
-    public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
+    public enum AudioType { MPEG = 13 }
 
     public partial class AudioClip : Object
     {
@@ -15,7 +15,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake = true;
         float startedAt = -1f;
         bool paused;
         float pausedAt;

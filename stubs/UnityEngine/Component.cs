@@ -16,19 +16,12 @@ namespace UnityEngine
         public override string name { get { return gameObjectValue.name; } set { gameObjectValue.name = value; } }
         public string tag { get { return gameObjectValue.tag; } set { gameObjectValue.tag = value; } }
 
-        public bool CompareTag(string t) { return gameObjectValue.CompareTag(t); }
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
-        public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return gameObjectValue.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { gameObjectValue.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { gameObjectValue.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObjectValue.SendMessage(methodName, value, options); }
     }
 
     public partial class Behaviour : Component
@@ -147,7 +140,6 @@ namespace UnityEngine
         {
             foreach (var c in coroutines.ToArray()) if (c.root == routine) c.Stop();
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(string methodName)
         {
             foreach (var c in coroutines.ToArray()) if (c.methodName == methodName) c.Stop();
@@ -155,7 +147,6 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) c.Stop(); }
 
         public void Invoke(string methodName, float time) { invokes.Add(new Engine.Invocation(methodName, Time.time + time)); }
-        public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
     }
 }

@@ -30,8 +30,6 @@ namespace UnityEngine
             owner.coroutines.Remove(this);
         }
 
-        internal bool WaitsForEndOfFrame { get { return waiting is WaitForEndOfFrame; } }
-
         internal bool Ready(bool endOfFrame)
         {
             switch (waiting)

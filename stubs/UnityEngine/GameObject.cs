@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return transformValue; } }
-        public GameObject gameObject { get { return this; } }
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool activeSelf { get { return activeSelfValue; } }
@@ -45,7 +44,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public SceneManagement.Scene scene { get { return new SceneManagement.Scene(sceneHandle); } }
 
         internal void Attach(Component c)
         {
@@ -66,8 +64,6 @@ namespace UnityEngine
             Attach(rect);
             rect.CopyFrom(old);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -121,8 +117,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var needed in new[] { req.m_Type0, req.m_Type1 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             if (c is MonoBehaviour b && activeInHierarchy) b.OnBecameActive();
             return c;
         }
@@ -131,11 +126,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
             return null;
         }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
@@ -173,7 +163,6 @@ namespace UnityEngine
             return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)

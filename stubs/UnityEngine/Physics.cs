@@ -54,7 +54,6 @@ namespace UnityEngine
     public partial class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public bool isKinematic;
         public bool useGravity = true;
         public float mass = 1f;
@@ -78,8 +77,6 @@ namespace UnityEngine
     public partial class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public partial struct Ray

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum RigidbodyInterpolation2D { Interpolate = 1 }
 
     public partial class Rigidbody2D : Component
     {
@@ -13,7 +13,6 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public RigidbodyInterpolation2D interpolation;
         public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
-        public void AddForce(Vector2 force) { velocity += force; }
     }
 
     public partial class Collider2D : Behaviour
@@ -42,14 +41,11 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public partial struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static partial class Physics2D

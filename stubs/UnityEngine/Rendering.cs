@@ -17,8 +17,6 @@ namespace UnityEngine
 
     public partial class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
     }
 
     public partial class Material : Object
@@ -53,7 +51,6 @@ namespace UnityEngine
         public void SetColor(string property, Color value) { if (property == "_Color") color = value; else colors[property] = value; }
         public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out var v) ? v : default(Color); }
         public void SetInt(string property, int value) { SetFloat(property, value); }
-        public int GetInt(string property) { return (int)GetFloat(property); }
         public void SetTexture(string property, Texture value) { if (property == "_MainTex") mainTexture = value; else textures[property] = value; }
         public Texture GetTexture(string property) { return property == "_MainTex" ? mainTexture : textures.TryGetValue(property, out var t) ? t : null; }
         public void SetOverrideTag(string tag, string value) { tags[tag] = value; }
@@ -66,7 +63,6 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
         public Vector3 localSize = Vector3.one;
         [SerializeField] Material[] m_Materials = new Material[1];
         [NonSerialized] bool instanced;
@@ -99,12 +95,9 @@ namespace UnityEngine
     public partial class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX;
     }
     public partial class TrailRenderer : Renderer
     {
-        public float time = 5f;
         public void Clear() { }
     }
 
@@ -115,12 +108,7 @@ namespace UnityEngine
         public Vector2[] uv = new Vector2[0];
     }
 
-    public partial class MeshFilter : Component
-    {
-        public Mesh mesh;
-    }
-
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum FontStyle { }
 
     public partial struct CharacterInfo
     {
@@ -179,8 +167,6 @@ namespace UnityEngine
 
     public partial class Canvas : Behaviour
     {
-        public int sortingOrder;
-        public float scaleFactor = 1f;
     }
 
     public static partial class RenderSettings
@@ -194,13 +180,8 @@ namespace UnityEngine
     public partial class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; }
-        public bool playOnAwake = true;
         public void Play() { isPlaying = true; }
-        public void Play(bool withChildren) { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Stop(bool withChildren) { isPlaying = false; }
         public void Clear() { }
-        public void Clear(bool withChildren) { }
     }
 
     public partial class Animator : Behaviour
@@ -211,7 +192,6 @@ namespace UnityEngine
 
     public partial class GUIStyle
     {
-        public int fontSize;
     }
 }
 
@@ -225,5 +205,5 @@ namespace UnityEngine
 
 namespace UnityEngine.Rendering
 {
-    public enum BlendMode { Zero = 0, One = 1, DstColor = 2, SrcColor = 3, OneMinusDstColor = 4, SrcAlpha = 5, OneMinusSrcColor = 6, DstAlpha = 7, OneMinusDstAlpha = 8, SrcAlphaSaturate = 9, OneMinusSrcAlpha = 10 }
+    public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
 }

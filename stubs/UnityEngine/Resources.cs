@@ -17,14 +17,12 @@ namespace UnityEngine
             return null;
         }
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type) { var o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
         public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     public partial class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text; }
         public string text { get { return content; } }
     }

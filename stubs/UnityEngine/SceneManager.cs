@@ -48,7 +48,6 @@ namespace UnityEngine.SceneManagement
             activeSceneChanged = null;
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!Engine.scenes.TryGetValue(sceneName, out var build))

@@ -6,116 +6,25 @@ namespace UnityEngine
     public static partial class Mathf
     {
         public const float PI = MathF.PI;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
         public static readonly float Epsilon = float.Epsilon;
 
-        public static float Sin(float f) { return MathF.Sin(f); }
-        public static float Cos(float f) { return MathF.Cos(f); }
         public static float Tan(float f) { return MathF.Tan(f); }
-        public static float Asin(float f) { return MathF.Asin(f); }
-        public static float Acos(float f) { return MathF.Acos(f); }
-        public static float Atan(float f) { return MathF.Atan(f); }
-        public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
         public static float Sqrt(float f) { return MathF.Sqrt(f); }
-        public static float Pow(float f, float p) { return MathF.Pow(f, p); }
-        public static float Exp(float power) { return MathF.Exp(power); }
-        public static float Log(float f) { return MathF.Log(f); }
-        public static float Log(float f, float p) { return MathF.Log(f, p); }
-        public static float Log10(float f) { return MathF.Log10(f); }
 
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int value) { return Math.Abs(value); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] < m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0f;
-            }
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0)
-            {
-                return 0;
-            }
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++)
-            {
-                if (values[i] > m)
-                {
-                    m = values[i];
-                }
-            }
-            return m;
-        }
-
         public static float Floor(float f) { return MathF.Floor(f); }
-        public static float Round(float f) { return MathF.Round(f); }
         public static int RoundToInt(float f) { return (int)MathF.Round(f); }
 
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
         public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             if (value < min)
             {
@@ -132,11 +41,6 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
-        }
-
-        public static float LerpUnclamped(float a, float b, float t)
-        {
-            return a + (b - a) * t;
         }
 
         public static float MoveTowards(float current, float target, float maxDelta)

@@ -19,11 +19,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-            : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
         public float xMin
         {
             get { return x; }
@@ -58,32 +53,6 @@ namespace UnityEngine
         {
             get { return new Vector2(width, height); }
             set { width = value.x; height = value.y; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains((Vector2)point);
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.Equals(rhs);
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs)
-        {
-            return !lhs.Equals(rhs);
         }
 
         public bool Equals(Rect other)

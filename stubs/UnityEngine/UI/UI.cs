@@ -31,7 +31,6 @@ namespace UnityEngine.UI
     public partial class Graphic : Behaviour
     {
         public Color color = Color.white;
-        public Material material;
     }
 
     public partial class MaskableGraphic : Graphic { }
@@ -39,14 +38,11 @@ namespace UnityEngine.UI
     public partial class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public Sprite sprite;
-        public Type type;
         [SerializeField] float m_FillAmount = 1f;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }

@@ -26,7 +26,6 @@ namespace UnityEngine.Video
         [NonSerialized] Texture videoTexture;
 
         public double length { get { return 3.0; } }
-        public bool isPlaying { get { return playing; } }
         public double time { get { return playing ? position + (Time.unscaledTime - startedAt) : position; } }
         public Texture texture { get { return videoTexture; } }
 
@@ -105,14 +104,6 @@ namespace UnityEngine.Video
                 if (!playing || current != run) return;
             }
             Engine.NextFrame(() => Tick(current));
-        }
-
-        public void Pause()
-        {
-            if (!playing) return;
-            position = time;
-            playing = false;
-            run++;
         }
 
         public void Stop()
