@@ -142,48 +142,32 @@ namespace UnityEngine
                 rb.transform.Rotate(0f, 0f, rb.angularVelocity * dt);
             }
             var now = new HashSet<(Object, Object)>();
-            var colliders = Live<Collider>().Select(c => (c, c.bounds, c.attachedRigidbody)).ToArray();
+            Enter(Live<Collider>().Select(c => (c, c.bounds, (Component)c.attachedRigidbody, c.isTrigger)), (p, q) => p.Intersects(q), "",
+                (self, other) => new Collision { collider = other }, now);
+            Enter(Live<Collider2D>().Select(c => (c, c.bounds, (Component)c.attachedRigidbody, c.isTrigger)), Physics2D.Overlap, "2D",
+                (self, other) => new Collision2D { collider = other, otherCollider = self }, now);
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        /// <summary>Sends OnTriggerEnter or OnCollisionEnter (+ suffix) to both colliders of each pair that begins to overlap.</summary>
+        static void Enter<T>(IEnumerable<(T, Bounds, Component, bool)> live, Func<Bounds, Bounds, bool> overlap, string suffix,
+            Func<T, T, object> collision, HashSet<(Object, Object)> now) where T : Component
+        {
+            var colliders = live.ToArray();
             for (int i = 0; i < colliders.Length; i++)
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
-                    var (a, ab, ar) = colliders[i];
-                    var (b, bb, br) = colliders[j];
-                    if ((ar == null && br == null) || (ar != null && ar == br) || !ab.Intersects(bb)) continue;
+                    var (a, ab, ar, aTrigger) = colliders[i];
+                    var (b, bb, br, bTrigger) = colliders[j];
+                    if ((ar == null && br == null) || (ar != null && ar == br) || !overlap(ab, bb)) continue;
                     now.Add((a, b));
                     if (touching.Contains((a, b))) continue;
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        Send(a, ar, "OnTriggerEnter", b);
-                        Send(b, br, "OnTriggerEnter", a);
-                    }
-                    else
-                    {
-                        Send(a, ar, "OnCollisionEnter", new Collision { collider = b });
-                        Send(b, br, "OnCollisionEnter", new Collision { collider = a });
-                    }
+                    bool trigger = aTrigger || bTrigger;
+                    string message = (trigger ? "OnTriggerEnter" : "OnCollisionEnter") + suffix;
+                    Send(a, ar, message, trigger ? b : collision(a, b));
+                    Send(b, br, message, trigger ? a : collision(b, a));
                 }
-            var colliders2D = Live<Collider2D>().Select(c => (c, c.bounds, c.attachedRigidbody)).ToArray();
-            for (int i = 0; i < colliders2D.Length; i++)
-                for (int j = i + 1; j < colliders2D.Length; j++)
-                {
-                    var (a, ab, ar) = colliders2D[i];
-                    var (b, bb, br) = colliders2D[j];
-                    if ((ar == null && br == null) || (ar != null && ar == br) || !Physics2D.Overlap(ab, bb)) continue;
-                    now.Add((a, b));
-                    if (touching.Contains((a, b))) continue;
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        Send(a, ar, "OnTriggerEnter2D", b);
-                        Send(b, br, "OnTriggerEnter2D", a);
-                    }
-                    else
-                    {
-                        Send(a, ar, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                        Send(b, br, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
-                    }
-                }
-            touching.Clear();
-            touching.UnionWith(now);
         }
 
         static void Send(Component self, Component body, string message, object arg)
