@@ -72,7 +72,7 @@ public class BoardAnim : MonoBehaviour {
 			guiRectAnims[k].HideImmediately();
 		}
 		for (int k = 0; k < guiImageAnims.Length; k++) {
-			guiImageAnims[k].Hide();
+			guiImageAnims[k].HideImmediately();
 		}
 		for (int k = 0; k < controllsAnims.Length; k++) {
 			controllsAnims[k].HideImmediately();

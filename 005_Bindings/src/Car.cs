@@ -419,12 +419,13 @@ public class Car : MonoBehaviour {
 		inQueueRot = rot;
 		state = State.lerpToQueuePos;
 		DisableSkidmarks();
-		EnableStopLights();
+		DisableStopLights();
 		carParent.localRotation = ident;
 		body.localRotation = bodyIdent;
 		if (firstCar) {
 			trans.position = pos;
 			trans.rotation = rot;
+			EnableStopLights();
 		}
 		enabled = true;
 		this.gameObject.SetActive(true);

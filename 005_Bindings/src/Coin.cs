@@ -96,6 +96,7 @@ public class Coin : MonoBehaviour
     public void Init(Vector3 pos, float rotY, bool _x10, int _chunkID)
     {
         Awake();
+        StopCoroutine("PickUpCor");
 
         chunkID = _chunkID;
         x10 = _x10;

@@ -105,8 +105,8 @@ public class GameManager : MonoBehaviour {
 				Destroy(balls[i].gameObject);
 				RemoveBall(balls[i]);
 			}
-			if(balls[0].bigger) balls[0].Bigger(false);
 		}
+		if(balls.Count > 0 && balls[0].bigger) balls[0].Bigger(false);
 	}
 
 	public bool IsAnyBallInGame() {

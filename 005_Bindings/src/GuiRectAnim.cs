@@ -178,8 +178,9 @@ public class GuiRectAnim: MonoBehaviour, IShowable {
 		if(myButton && !dontChangeButton)
 			myButton.interactable = false;
 		Hide();
-		// Jumps straight to the hidden position, in local space.
+		// Jumps straight to the hidden position, in local space, and stops the slide Hide started.
 		trans.localPosition = hidePosLocal;
+		enabled = false;
 		if(disableObjectOnHide)
 			gameObject.SetActive(false);
 		

@@ -54,6 +54,7 @@ public class PointsManager : MonoBehaviour
             pointTxt.text = "";
         }
         
+        pointTxtTrans.localScale = scale0;
         enabled = false;
     }
 

@@ -20,7 +20,7 @@ public class ScenePrefabsManager : MonoBehaviour
         Transform myTrans = transform;
         // Every Random call below draws from this seed, so adding, removing or reordering calls
         // changes the generated layouts.
-        Random.InitState(LevelManager.currentLevelID + (10000 + LevelManager.currentLevelChunkID));
+        Random.InitState(LevelManager.currentLevelID + 10000 * (1 + LevelManager.currentLevelChunkID));
         ScenePrefab prevPrefab = null;
         int length = levelLength;
         levelPrefabs = new ScenePrefab[length];

@@ -25,8 +25,8 @@ public class ShopManager : MonoBehaviour
 
     /// <summary>
     /// The numeric values index pageMinID, pageMaxID, pageMultiplier, pageUnlockRandomPrice and
-    /// pageUnlockMinLevelID; "none" only seeds lastShopPage so the first UpdatePageMarker call
-    /// always applies the lock state.
+    /// pageUnlockMinLevelID; "none" only seeds lastShopPage, and Hide puts it back, so the first
+    /// UpdatePageMarker call after each opening applies the lock state.
     /// </summary>
     public enum ShopPage : int { COMMON=0, RARE=1, LEGENDARY=2, SPECIAL=3, none=4 };
     ShopPage lastShopPage = ShopPage.none;
@@ -227,6 +227,7 @@ public class ShopManager : MonoBehaviour
 	void Hide()
 	{
         DisableLockOfShopPage(true);
+        lastShopPage = ShopPage.none;
 
         this.enabled = false;
 
@@ -701,6 +702,9 @@ public class ShopManager : MonoBehaviour
     {
         if (!initialized)
             Init();
+
+        if (unlockedCarIDsMask == null)
+            UpdateUnlockedItems();
 
         int r = 0;
 

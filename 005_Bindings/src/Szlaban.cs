@@ -97,15 +97,13 @@ public class Szlaban : MonoBehaviour {
 		{
 			EnableRed();
 
-			// This pass uses the delay worked out on the previous train; the new value below
-			// applies to the next one.
-			timeOfEnableGreen = Time.unscaledTime + backToGreenDelay;
-
 		    // Faster trains shorten the delay: speed 50 gives 0.5 s, and from speed 130 the floor
 		    // of 0.1 s applies.
 		    backToGreenDelay = (-0.005f * Mathf.Abs(t.speed) + 0.75f);
             if (backToGreenDelay < 0.1f)
                 backToGreenDelay = 0.1f;
+
+			timeOfEnableGreen = Time.unscaledTime + backToGreenDelay;
         }
 	}
 

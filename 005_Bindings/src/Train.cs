@@ -159,21 +159,20 @@ public class Train : MonoBehaviour
                 {
                     if(twoWays[trainTypeID])
                     {
-                        if (i == ens)
+                        if (i == ens && i < childsA.Length - 1)
                         {
                             Transform t = childsA[i];
 
                             // For two-way types, the car at index ens is replaced by the chain's
                             // last child. Its rotation is set so it keeps the same relative angle
                             // to the car before it as it had to the second-to-last car in the
-                            // prefab.
+                            // prefab; at index 0, with no car before it, it takes the replaced
+                            // car's rotation. When ens is the last child, it stays as it is.
                             Transform t1 = trainA.GetChild(childsA.Length - 2);
                             Transform t2 = trainA.GetChild(childsA.Length - 1);
 
                             Quaternion q = t1.rotation * Quaternion.Inverse(t2.rotation);
-                            // Reads childsA[i - 1], so ens must be at least 1 here; a fill that
-                            // rounds to 0 would index -1.
-                            t2.rotation = childsA[i - 1].rotation * Quaternion.Inverse(q);
+                            t2.rotation = i > 0 ? childsA[i - 1].rotation * Quaternion.Inverse(q) : t.rotation;
                             childsA[i] = t2;
                             meshRendsA[i] =  childsA[i].GetComponent<MeshRenderer>();
 
@@ -218,14 +217,14 @@ public class Train : MonoBehaviour
                 {
                     if (twoWays[trainTypeID])
                     {
-                        if (i == ens)
+                        if (i == ens && i < childsB.Length - 1)
                         {
                             Transform t = childsB[i];
                             Transform t1 = trainB.GetChild(childsB.Length - 2);
                             Transform t2 = trainB.GetChild(childsB.Length - 1);
 
                             Quaternion q = t1.rotation * Quaternion.Inverse(t2.rotation);
-                            t2.rotation = childsB[i - 1].rotation * Quaternion.Inverse(q);
+                            t2.rotation = i > 0 ? childsB[i - 1].rotation * Quaternion.Inverse(q) : t.rotation;
                             childsB[i] = t2;
                             meshRendsB[i] = childsB[i].GetComponent<MeshRenderer>();
 
@@ -430,7 +429,8 @@ public class Train : MonoBehaviour
         Transform helper = new GameObject("coinPosHelper").transform;
         helper.parent = trans;
 
-        helper.position = GetPositionOfLastPieceA();
+        Vector3 lastPiece = GetPositionOfLastPieceA();
+        helper.position = lastPiece;
 
         if(speed > 0)
         {
@@ -441,7 +441,7 @@ public class Train : MonoBehaviour
             helper.RotateAround(trans.position, trans.up, 15f);
         }
         // On a null return the helper object is not destroyed and stays parented to the train.
-        if (helper.position == Vector3.zero)
+        if (lastPiece == Vector3.zero)
         {
             return null;
         }
@@ -459,7 +459,8 @@ public class Train : MonoBehaviour
         Transform helper = new GameObject("coinPosHelper").transform;
         helper.parent = trans;
 
-        helper.position = GetPositionOfLastPieceB();
+        Vector3 lastPiece = GetPositionOfLastPieceB();
+        helper.position = lastPiece;
 
         if (speed > 0)
         {
@@ -469,7 +470,7 @@ public class Train : MonoBehaviour
         {
             helper.RotateAround(trans.position, trans.up, 15f);
         }
-        if (helper.position == Vector3.zero)
+        if (lastPiece == Vector3.zero)
         {
             return null;
         }

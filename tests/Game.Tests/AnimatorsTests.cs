@@ -85,5 +85,22 @@ namespace Game.Tests
                 Assert.True(smoke == null);
             }
         }
+
+        [Fact]
+        public void APanelHiddenAtOnceStaysAtItsHiddenPlace()
+        {
+            using (var play = new Play())
+            {
+                play.Do("press Shop", "hold 0.8 0.5 0.5 0.2 0.5", "wait 1");
+                var panel = ShopManager.Instance.lockedShopScreenRectAnim[0];
+                panel.useOppositeExitDirection = true;
+                var shown = panel.transform.localPosition;
+                panel.HideImmediately();
+                var hidden = panel.transform.localPosition;
+                play.Do("wait 2");
+                Assert.NotEqual(shown, hidden);
+                Assert.Equal(hidden, panel.transform.localPosition);
+            }
+        }
     }
 }

@@ -68,6 +68,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATwoWayTrainKeepsItsTailWhenItsFillRoundsToNoCarOrToTheTail()
+        {
+            using (var play = new Play())
+            {
+                foreach (var fill in new[] { 0.02f, 0.93f })
+                {
+                    var prefab = (GameObject)Object.Instantiate(Resources.Load("Prefabs/ScenePrefab"));
+                    var train = prefab.transform.Find("Platform").GetComponent<ParkIt.Platform>().trains1[0];
+                    train.InitTrain(0, 40f, fill, 0f, 1);
+                    Engine.Step();
+                    var chain = train.transform.GetChild(0).GetChild(0);
+                    Assert.Equal(fill < 0.5f ? 1 : Host.Scenes.CarsInChain, chain.childCount);
+                    Assert.Equal("Wagon" + (Host.Scenes.CarsInChain - 1), chain.GetChild(chain.childCount - 1).name);
+                }
+            }
+        }
+
+        [Fact]
         public void ACrashOnTheFirstPlatformShowsTheStatsWithoutContinue()
         {
             using (var play = new Play(4))

@@ -49,6 +49,9 @@ namespace Game.Tests
                 Assert.Equal("REACH LEVEL 5\nTO UNLOCK", ShopManager.Instance.lockedShopScreenTxt.text);
                 Assert.False(play.Host.Press("BuyRandom"));
                 Assert.True(play.Host.Press("ShopBack"));
+                play.Do("press Shop", "wait 1");
+                Assert.True(ShopManager.Instance.lockedShopScreenRectAnim[0].show);
+                Assert.False(play.Host.Press("WatchAd"));
             }
         }
 
