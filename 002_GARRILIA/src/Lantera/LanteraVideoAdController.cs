@@ -77,12 +77,12 @@ namespace Lantera
 
         string CreateGetUrl(string appId, string idfa, string placementName)
         {
-            return $"http://video-ads.example/api/video/{appId}/{idfa}/{placementName}";
+            return $"https://video-ads.example/api/video/{appId}/{idfa}/{placementName}";
         }
 
         private string CreatePostUrl()
         {
-            return "http://video-ads.example/api/event";
+            return "https://video-ads.example/api/event";
         }
 
         IEnumerator GetVideoData(string url)
