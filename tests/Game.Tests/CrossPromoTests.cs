@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Lantera;
 using UnityEngine;
 using Xunit;
@@ -78,6 +80,40 @@ namespace Game.Tests
                 Assert.True(servers.Printed("eventType = click"));
                 Assert.True(play.Printed("[device] open URL https://play.google.com/store/apps/details?id=com.example.parkit"));
                 Assert.False(VideoShown());
+            }
+        }
+
+        [Fact]
+        public void AVideoThatFailsToDownloadIsNeitherCachedNorShown()
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                    using (var client = await server.AcceptTcpClientAsync())
+                    using (var stream = client.GetStream())
+                    {
+                        var reader = new StreamReader(stream);
+                        bool video = reader.ReadLine().StartsWith("GET /api/video/");
+                        while (reader.ReadLine() != "") { }
+                        var body = video ? "{\"videoURL\":\"http://video-ads.example/files/gone.mp4\",\"title\":\"t\"}" : "";
+                        stream.Write(Encoding.ASCII.GetBytes((video ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+                    }
+            });
+            Environment.SetEnvironmentVariable("GAME_SERVERS_PORT", ((IPEndPoint)server.LocalEndpoint).Port.ToString());
+            try
+            {
+                using (var play = new Play())
+                {
+                    Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "gone.mp4")));
+                    Assert.False(VideoShown());
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVERS_PORT", null);
+                server.Stop();
             }
         }
 

@@ -137,6 +137,12 @@ namespace Lantera
                 webRequest.downloadHandler = new DownloadHandlerBuffer();
                 yield return webRequest.SendWebRequest();
 
+                if (webRequest.isNetworkError || webRequest.isHttpError)
+                {
+                    OnGetRequestFailEvent();
+                    yield break;
+                }
+
                 byte[] result = webRequest.downloadHandler.data;
 
                 Debug.LogError("TEMP PATH " + Application.temporaryCachePath + "/" + Path.GetFileName(vData.videoURL));
