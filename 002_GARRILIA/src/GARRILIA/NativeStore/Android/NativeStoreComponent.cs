@@ -319,7 +319,10 @@ namespace GARRILIA.NativeStore.Android
                 {
                     OnValidatePurchaseSucceeded(args);
                 }
-                Service.OnPurchaseFailed(purchase.ProdInfo.ProductId);
+                else
+                {
+                    Service.OnPurchaseFailed(purchase.ProdInfo.ProductId);
+                }
             }
             else
             {
