@@ -5,8 +5,11 @@ using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
+using GARRILIA.NativeStore.Android;
 using JavaStandIns;
+using UnityEngine;
 using UnityEngine.Networking;
+using Valtanix.Native;
 using Xunit;
 
 namespace Game.Tests
@@ -68,6 +71,17 @@ namespace Game.Tests
             {
                 NativeStore.Pays = false;
                 server.Stop();
+            }
+        }
+
+        [Fact]
+        public void AProductKeepsTheTypeTheStoreReports()
+        {
+            using (var play = new Play())
+            using (var store = new AndroidJavaClass("com.garrilia.nativestore.NativeStore").CallStatic<AndroidJavaObject>("getInstance"))
+            using (var item = store.Call<AndroidJavaObject>("getInventory").Call<AndroidJavaObject>("get", 0))
+            {
+                Assert.Equal(ProductType.Nonconsumable, new ProductInfo(item).Type);
             }
         }
 

@@ -31,13 +31,13 @@ namespace GARRILIA.NativeStore.Android
         }
 
         /// <summary>
-        /// Type is set after Update so the explicit argument overrides whatever type the Java
-        /// object reported.
+        /// Type is set before Update so the argument is kept only when the Java object reports no
+        /// known type.
         /// </summary>
         public ProductInfo(AndroidJavaObject javaObject, ProductType type)
         {
-            Update(javaObject);
             Type = type;
+            Update(javaObject);
         }
 
         public ProductInfo(AndroidJavaObject javaObject) : this(javaObject, ProductType.Consumable)
