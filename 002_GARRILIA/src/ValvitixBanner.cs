@@ -88,9 +88,9 @@ public class ValvitixBanner : MonoBehaviour
 	public String backgroundSeqString;	//sequences of small screens on the background
 	public String mainMenuSeqString;	//sequences of small screens on the main menu
 	
-	private int[] moreScreenSeq;
-	private int[] backgroundSeq;
-	private int[] mainMenuSeq;
+	private int[] moreScreenSeq = new int[0];
+	private int[] backgroundSeq = new int[0];
+	private int[] mainMenuSeq = new int[0];
 	
 	private int moreScreenSeqPos = 0;
 	private int backgroundSeqPos = 0;
@@ -473,8 +473,8 @@ public class ValvitixBanner : MonoBehaviour
 		switch(actType)
 		{
 		case SEQ_TYPE.MAIN_MENU:
-			// The position wraps before use, so sequences repeat. The arrays stay null until
-			// UpdateSequences runs, and an empty sequence fails when indexing at 0.
+			// The position wraps before use, so sequences repeat. The arrays stay empty until
+			// UpdateSequences runs, and an empty sequence does nothing.
 			if(mainMenuSeqPos >= mainMenuSeq.Length)
 			{
 				mainMenuSeqPos = 0;	
@@ -513,6 +513,8 @@ public class ValvitixBanner : MonoBehaviour
 	
 	private void SeqAction(SEQ_TYPE actType, int actPos, int[] intSeq)
 	{
+		if(actPos >= intSeq.Length)
+			return;
 		switch(intSeq[actPos])
 		{
 		case 0:

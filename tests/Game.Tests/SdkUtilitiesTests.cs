@@ -141,6 +141,18 @@ namespace Game.Tests
             Assert.True(UtilPMGUI.TimeStamp() > (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - 86400000L);
         }
 
+        [Fact]
+        public void BannerWithoutSequencesOrWithAnEmptyOneShowsNothing()
+        {
+            var root = new GameObject("ValvitixBanner");
+            root.SetActive(false);
+            var banner = root.AddComponent<ValvitixBanner>();
+            banner.SeqAction(ValvitixBanner.SEQ_TYPE.MAIN_MENU);
+            banner.mainMenuSeqString = banner.moreScreenSeqString = banner.backgroundSeqString = "";
+            banner.UpdateSequences();
+            banner.SeqAction(ValvitixBanner.SEQ_TYPE.BACKGROUND);
+        }
+
         class FogProbe : MonoBehaviour
         {
             public bool fogWhileRendering = true;
