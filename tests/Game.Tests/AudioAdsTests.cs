@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using EvnoRa;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,25 @@ namespace Game.Tests
 
             Assert.Equal("http://t.example/preroll?v=3&country=US&postalcode=10115&agent-os=android", triton.GetRequestUrl(Enums.AdType.Preroll));
             Assert.Equal("http://s.example/midroll?v=2&ip=10.0.0.1&lat=52.5&lon=13.25&zip=10115", targetSpot.GetRequestUrl(Enums.AdType.Midroll));
+        }
+
+        [Fact]
+        public void TargetSpotSendsCoordinatesWithADecimalPointInACommaCulture()
+        {
+            Settings(false, "America/Chicago", "CA");
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var targetSpot = new TargetSpotNetwork(new Serializables.TargetSpot { urls = Urls("http://s.example/{0}?v=2") });
+                Assert.Equal("http://s.example/midroll?v=2&ip=10.0.0.1&lat=52.5&lon=13.25", targetSpot.GetRequestUrl(Enums.AdType.Midroll));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace EvnoRa
@@ -103,11 +104,11 @@ namespace EvnoRa
                 m_userInEURegion = geoLocation.timezone.ToLower().Contains("europe");
 
                 m_prerollUrl = m_prerollUrl + "&ip=" + geoLocation.query;
-                m_prerollUrl = m_prerollUrl + "&lat=" + geoLocation.lat;
-                m_prerollUrl = m_prerollUrl + "&lon=" + geoLocation.lon;
+                m_prerollUrl = m_prerollUrl + "&lat=" + geoLocation.lat.ToString(CultureInfo.InvariantCulture);
+                m_prerollUrl = m_prerollUrl + "&lon=" + geoLocation.lon.ToString(CultureInfo.InvariantCulture);
                 m_midrollUrl = m_midrollUrl + "&ip=" + geoLocation.query;
-                m_midrollUrl = m_midrollUrl + "&lat=" + geoLocation.lat;
-                m_midrollUrl = m_midrollUrl + "&lon=" + geoLocation.lon;
+                m_midrollUrl = m_midrollUrl + "&lat=" + geoLocation.lat.ToString(CultureInfo.InvariantCulture);
+                m_midrollUrl = m_midrollUrl + "&lon=" + geoLocation.lon.ToString(CultureInfo.InvariantCulture);
                 
                 // The zip code is sent only when the country code contains "US".
                 if (geoLocation.countryCode.Contains("US"))
