@@ -268,7 +268,7 @@ public static class UtilPMGUI
 		{
 			results.AddRange(GetComponentsInChildrenRecursively<T>(child));
 		}
-		return results;
+		return results.Distinct().ToList();
 	}
 	
 	public static Mesh PrepareMesh(float meshWidth, float meshHeight)

@@ -142,6 +142,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UtilGathersEachComponentOfAHierarchyOnce()
+        {
+            var top = new GameObject("Top", typeof(BoxCollider));
+            var middle = new GameObject("Middle", typeof(BoxCollider));
+            middle.transform.SetParent(top.transform, false);
+            new GameObject("Bottom", typeof(BoxCollider)).transform.SetParent(middle.transform, false);
+            Assert.Equal(3, UtilPMGUI.GetComponentsInChildrenRecursively<BoxCollider>(top.transform).Count);
+        }
+
+        [Fact]
         public void BannerWithoutSequencesOrWithAnEmptyOneShowsNothing()
         {
             var root = new GameObject("ValvitixBanner");
