@@ -604,7 +604,7 @@ public static class UtilPMGUI
 	public static float GetiOSVersion()
     {
         float result = -1.0f;
-        float.TryParse(SystemInfo.operatingSystem.Replace("iPhone OS ", "").Substring(0, 1), out result);
+        float.TryParse(System.Text.RegularExpressions.Regex.Match(SystemInfo.operatingSystem, @"\d+").Value, out result);
         return result;
     }
 }

@@ -152,6 +152,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UtilReadsTheWholeMajorIOSVersion()
+        {
+            var os = SystemInfo.operatingSystem;
+            try
+            {
+                SystemInfo.operatingSystem = "iPhone OS 12.4.1";
+                Assert.Equal(12f, UtilPMGUI.GetiOSVersion());
+                SystemInfo.operatingSystem = "iOS 9.3";
+                Assert.Equal(9f, UtilPMGUI.GetiOSVersion());
+            }
+            finally
+            {
+                SystemInfo.operatingSystem = os;
+            }
+        }
+
+        [Fact]
         public void BannerWithoutSequencesOrWithAnEmptyOneShowsNothing()
         {
             var root = new GameObject("ValvitixBanner");
