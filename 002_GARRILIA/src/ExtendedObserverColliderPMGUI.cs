@@ -34,7 +34,7 @@ public class ExtendedObserverColliderPMGUI : ObserverColliderPMGUI
 	
 	public override void OnBeginMove(ObserverTouchPMGUI touch)
 	{
-		if(!this.IsGestureTap(touch))
+		if(!this.requirePreciseTap || !this.IsGestureTap(touch))
 		{
 			base.OnBeginMove(touch);
 		}
@@ -73,7 +73,7 @@ public class ExtendedObserverColliderPMGUI : ObserverColliderPMGUI
 	
 	public override void OnEndMove(ObserverTouchPMGUI touch)
 	{
-		if(!this.IsGestureTap(touch))
+		if(!this.requirePreciseTap || !this.IsGestureTap(touch))
 		{
 			base.OnEndMove(touch);
 		}
