@@ -113,11 +113,13 @@ namespace GARRILIA.NativeStore.Android
             // The store call takes a Java String[], so the array is built through reflection one
             // element at a time; an empty id list sends an empty array.
             using (var arrayClass = new AndroidJavaClass("java.lang.reflect.Array"))
+            using (var stringClass = new AndroidJavaClass("java.lang.String"))
             using (var stringArray = arrayClass.CallStatic<AndroidJavaObject>("newInstance",
-                new AndroidJavaClass("java.lang.String"), productIds.Count))
+                stringClass, productIds.Count))
             {
                 for (var i = 0; i < productIds.Count; i++)
-                    arrayClass.CallStatic("set", stringArray, i, new AndroidJavaObject("java.lang.String", productIds[i]));
+                    using (var id = new AndroidJavaObject("java.lang.String", productIds[i]))
+                        arrayClass.CallStatic("set", stringArray, i, id);
                 javaObject.Call("queryInventory", stringArray);
             }
         }
