@@ -88,6 +88,7 @@ public class VPlayerCrosspromo : MonoBehaviour
     {
         Playing = false;
         audioSource.Stop();
+        CpPlaybackStoppedEvent?.Invoke();
     }
 
     public void PauseCrosspromo()
