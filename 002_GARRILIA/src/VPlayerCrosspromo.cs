@@ -205,6 +205,7 @@ public class VPlayerCrosspromo : MonoBehaviour
             // ignored until a later load succeeds.
             if (uwr.isNetworkError || uwr.isHttpError)
             {
+                CpErrorEvent?.Invoke(uwr.error);
                 yield break;
             }
             else
