@@ -227,7 +227,7 @@ public class VPlayerCrosspromo : MonoBehaviour
                 // A failed banner leaves banner null; the song still plays without it.
                 yield break;
             }
-            else
+            else if (url == crosspromoPlaylist.songs[currentCrosspromoId].bannerUrl)
             {
                 banner = DownloadHandlerTexture.GetContent(uwr);
             }
