@@ -154,6 +154,10 @@ public class VPlayerCrosspromo : MonoBehaviour
         {
             return;
         }
+        if (audioSource.clip != null)
+        {
+            Destroy(audioSource.clip);
+        }
         audioSource.clip = audioClip;
         audioSource.Play();
         Playing = true;
