@@ -87,6 +87,7 @@ public class VPlayerCrosspromo : MonoBehaviour
     public void StopCrosspromo()
     {
         Playing = false;
+        Paused = false;
         audioSource.Stop();
         CpPlaybackStoppedEvent?.Invoke();
     }

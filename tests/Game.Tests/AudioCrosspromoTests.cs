@@ -90,6 +90,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASongStoppedWhilePausedLetsTheNextOneEnd()
+        {
+            var player = Player();
+            Engine.RunFor(0.2f);
+            player.PlayCrosspromo();
+            player.PauseCrosspromo();
+            player.StopCrosspromo();
+            Engine.RunFor(0.2f);
+            player.PlayCrosspromo();
+            Engine.RunFor(0.5f);
+            Assert.False(player.Playing);
+            Assert.Equal("ended", events.Last());
+        }
+
+        [Fact]
         public void SongThatFailedToDownloadIsNotPlayed()
         {
             UnityWebRequest.HostMap["audio-crosspromo.example"] = "127.0.0.1:1";
