@@ -87,7 +87,9 @@ public class VPlayerCrosspromo : MonoBehaviour
     public void StopCrosspromo()
     {
         Playing = false;
+        Paused = false;
         audioSource.Stop();
+        CpPlaybackStoppedEvent?.Invoke();
     }
 
     public void PauseCrosspromo()
@@ -153,6 +155,10 @@ public class VPlayerCrosspromo : MonoBehaviour
         {
             return;
         }
+        if (audioSource.clip != null)
+        {
+            Destroy(audioSource.clip);
+        }
         audioSource.clip = audioClip;
         audioSource.Play();
         Playing = true;
@@ -204,6 +210,7 @@ public class VPlayerCrosspromo : MonoBehaviour
             // ignored until a later load succeeds.
             if (uwr.isNetworkError || uwr.isHttpError)
             {
+                CpErrorEvent?.Invoke(uwr.error);
                 yield break;
             }
             else
@@ -225,7 +232,7 @@ public class VPlayerCrosspromo : MonoBehaviour
                 // A failed banner leaves banner null; the song still plays without it.
                 yield break;
             }
-            else
+            else if (url == crosspromoPlaylist.songs[currentCrosspromoId].bannerUrl)
             {
                 banner = DownloadHandlerTexture.GetContent(uwr);
             }

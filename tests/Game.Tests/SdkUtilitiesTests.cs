@@ -141,6 +141,45 @@ namespace Game.Tests
             Assert.True(UtilPMGUI.TimeStamp() > (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - 86400000L);
         }
 
+        [Fact]
+        public void UtilGathersEachComponentOfAHierarchyOnce()
+        {
+            var top = new GameObject("Top", typeof(BoxCollider));
+            var middle = new GameObject("Middle", typeof(BoxCollider));
+            middle.transform.SetParent(top.transform, false);
+            new GameObject("Bottom", typeof(BoxCollider)).transform.SetParent(middle.transform, false);
+            Assert.Equal(3, UtilPMGUI.GetComponentsInChildrenRecursively<BoxCollider>(top.transform).Count);
+        }
+
+        [Fact]
+        public void UtilReadsTheWholeMajorIOSVersion()
+        {
+            var os = SystemInfo.operatingSystem;
+            try
+            {
+                SystemInfo.operatingSystem = "iPhone OS 12.4.1";
+                Assert.Equal(12f, UtilPMGUI.GetiOSVersion());
+                SystemInfo.operatingSystem = "iOS 9.3";
+                Assert.Equal(9f, UtilPMGUI.GetiOSVersion());
+            }
+            finally
+            {
+                SystemInfo.operatingSystem = os;
+            }
+        }
+
+        [Fact]
+        public void BannerWithoutSequencesOrWithAnEmptyOneShowsNothing()
+        {
+            var root = new GameObject("ValvitixBanner");
+            root.SetActive(false);
+            var banner = root.AddComponent<ValvitixBanner>();
+            banner.SeqAction(ValvitixBanner.SEQ_TYPE.MAIN_MENU);
+            banner.mainMenuSeqString = banner.moreScreenSeqString = banner.backgroundSeqString = "";
+            banner.UpdateSequences();
+            banner.SeqAction(ValvitixBanner.SEQ_TYPE.BACKGROUND);
+        }
+
         class FogProbe : MonoBehaviour
         {
             public bool fogWhileRendering = true;
