@@ -700,9 +700,6 @@ public class ShopManager : MonoBehaviour
     /// </summary>
     public int GetUnlockedRandomCarID(bool onlyEnabled=true)
     {
-        if (!initialized)
-            Init();
-
         if (unlockedCarIDsMask == null)
             UpdateUnlockedItems();
 
