@@ -503,9 +503,9 @@ public static class UtilPMGUI
             // orthographicSize is half the view height, so the width is twice it times the aspect.
             // Example: size 5 at 1920x1080 gives about 17.78. Null and perspective cameras give
             // -1.
-            float cameraWidth = (float)Screen.width / (float)Screen.height;
+            float aspect = (float)Screen.width / (float)Screen.height;
 
-            return cameraHeight * 2 * cameraWidth;
+            return cameraHeight * 2 * aspect;
         }
         else
 		{
