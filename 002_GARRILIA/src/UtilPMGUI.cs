@@ -106,8 +106,7 @@ public static class UtilPMGUI
 	
 	public static Vector3 TranslatePointerPosition(Camera camera, Vector3 pointer)
     {
-        Vector3 pos = Vector3.zero;
-        pos = camera.ScreenToWorldPoint(pointer);
+        Vector3 pos = camera.ScreenToWorldPoint(pointer);
         // z is one unit past the camera along world z, whichever way the camera faces.
         pos.z = camera.transform.position.z + 1f;
         return pos;
