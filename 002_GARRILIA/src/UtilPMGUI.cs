@@ -243,7 +243,7 @@ public static class UtilPMGUI
 	
 	public static bool HasComponentInChildren<T>(GameObject go) where T:Component
 	{
-		return ((T)go.GetComponentInChildren(typeof(T))) != null;	
+		return go.GetComponentInChildren(typeof(T)) != null;	
 	}
 	
 	public static T[] GetComponentsInChildrenAndParent<T>(Transform t) where T : Component
