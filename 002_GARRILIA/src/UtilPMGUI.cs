@@ -422,8 +422,8 @@ public static class UtilPMGUI
 					{
 						yCeil = yFloor;
 					}
-					xDist = ((float)(x * ratioX)) - xFloor;
-					yDist = ((float)(y * ratioY)) - yFloor;
+					xDist = (x * ratioX) - xFloor;
+					yDist = (y * ratioY) - yFloor;
 					pixelX = 1.0f - xDist;
 					pixelY = 1.0f - yDist;
 					topLeft = source.GetPixel(xFloor, yFloor);
@@ -431,17 +431,17 @@ public static class UtilPMGUI
 					bottomLeft = source.GetPixel(xFloor, yCeil);
 					bottomRight = source.GetPixel(xCeil, yCeil);
 					// Blue
-					blueBottom = (((float)((pixelX * topLeft.b) + (xDist * topRight.b))));
-					blueTop = (((float)((pixelX * bottomLeft.b) + (xDist * bottomRight.b))));
-					blueFinal = ((float)((pixelY * blueBottom) + (yDist * blueTop)));
+					blueBottom = (pixelX * topLeft.b) + (xDist * topRight.b);
+					blueTop = (pixelX * bottomLeft.b) + (xDist * bottomRight.b);
+					blueFinal = (pixelY * blueBottom) + (yDist * blueTop);
 					// Green
-					greenBottom = (((float)((pixelX * topLeft.g) + (xDist * topRight.g))));
-					greenTop = (((float)((pixelX * bottomLeft.g) + (xDist * bottomRight.g))));
-					greenFinal = ((float)((pixelY * greenBottom) + (yDist * greenTop)));
+					greenBottom = (pixelX * topLeft.g) + (xDist * topRight.g);
+					greenTop = (pixelX * bottomLeft.g) + (xDist * bottomRight.g);
+					greenFinal = (pixelY * greenBottom) + (yDist * greenTop);
 					// Red
-					redBottom = (((float)((pixelX * topLeft.r) + (xDist * topRight.r))));
-					redTop = (((float)((pixelX * bottomLeft.r) + (xDist * bottomRight.r))));
-					redFinal = ((float)((pixelY * redBottom) + (yDist * redTop)));
+					redBottom = (pixelX * topLeft.r) + (xDist * topRight.r);
+					redTop = (pixelX * bottomLeft.r) + (xDist * bottomRight.r);
+					redFinal = (pixelY * redBottom) + (yDist * redTop);
 					
 					result.SetPixel(x, y, new Color(redFinal, greenFinal, blueFinal));
 				}
