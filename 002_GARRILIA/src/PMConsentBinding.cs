@@ -39,8 +39,7 @@ public class PMConsentBinding : MonoBehaviour {
     }
 
     public static void ShowConsent(string consentUrl, float timeout) {
-        string os = "";
-        os = "Android";
+        string os = "Android";
         // Parameters are joined with '&', so consentUrl must already carry a query, e.g. '?id=1'
         // becomes '?id=1&lang=English&device=phone&width=1080&height=1920&os=Android'.
         consentUrl = consentUrl
