@@ -184,7 +184,7 @@ public class VPlayerCrosspromo : MonoBehaviour
         LoadNextBanner(crosspromoPlaylist.songs[currentCrosspromoId].bannerUrl);
     }
 
-    public delegate void AdditionalSongInfoDelegate(Dictionary<string, string> additionalLinks, Texture2D bannerUrl);
+    public delegate void AdditionalSongInfoDelegate(Dictionary<string, string> additionalLinks, Texture2D banner);
     public event AdditionalSongInfoDelegate CpAdditionalSongInfoEvent;
 
     public delegate void PlaybackDelegate(string songName, string artistName);
