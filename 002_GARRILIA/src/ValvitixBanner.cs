@@ -64,8 +64,8 @@ public class ValvitixBanner : MonoBehaviour
 	
 	public bool landscapeOrientation = true;
 	
-	private float actWidth = 480.0f;
-	private float actHeight = 320.0f;
+	private float actWidth = IPHONE_WIDTH;
+	private float actHeight = IPHONE_HEIGHT;
 	
 	private const float IPAD_WIDTH		= 1024.0f;
 	private const float IPAD_HEIGHT		= 768.0f;
