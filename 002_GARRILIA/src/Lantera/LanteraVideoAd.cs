@@ -33,9 +33,9 @@ namespace Lantera
             {
                 if (instance == null)
                 {
-                    var obj = Instantiate(Resources.Load("LanteraVideoPrefab")) as GameObject;
-                    instance = obj.GetComponentInChildren<LanteraVideoAd>();
-                    DontDestroyOnLoad(obj);
+                    var prefabInstance = Instantiate(Resources.Load("LanteraVideoPrefab")) as GameObject;
+                    instance = prefabInstance.GetComponentInChildren<LanteraVideoAd>();
+                    DontDestroyOnLoad(prefabInstance);
                 }
                 return instance;
             }
