@@ -31,11 +31,11 @@ public class CarOrganizer : MonoBehaviour {
 	}
 
 	private void OnTriggerEnter(Collider c) {
-		Car c2 = c.GetComponent<Car>();
-		if (c2 != null) {
+		Car car = c.GetComponent<Car>();
+		if (car != null) {
 			// Skips cars that are disabled, parking or already being pulled.
-			if (c2.AbleToGetCoin()) {
-				c2.LerpToTransform(Trans, myChunk + 1);
+			if (car.AbleToGetCoin()) {
+				car.LerpToTransform(Trans, myChunk + 1);
 			}
 		}
 	}
