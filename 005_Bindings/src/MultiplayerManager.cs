@@ -38,7 +38,7 @@ public class MultiplayerManager : MonoBehaviour {
 			}
 			else
 			{
-				GameObject m = (GameObject)Instantiate(mLabel);
+				GameObject m = Instantiate(mLabel);
 				m.transform.parent = transform;
 				labels[i] = m.GetComponent<MultiplayerLabel>();
 			}

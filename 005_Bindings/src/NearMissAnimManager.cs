@@ -46,7 +46,7 @@ public class NearMissAnimManager: MonoBehaviour {
 			{ 
 				// Clones go under the template's parent at the template's local position, so every
 				// popup starts from the same spot.
-				txtsBufor[i] = ((GameObject)GameObject.Instantiate(firstObject)).GetComponent<NearMissTxtAnim>();
+				txtsBufor[i] = GameObject.Instantiate(firstObject).GetComponent<NearMissTxtAnim>();
 				txtsBufor[i].transform.parent = parent;
 				txtsBufor[i].transform.localPosition = p;
 			}

@@ -27,7 +27,7 @@ public class ScenePrefabsManager : MonoBehaviour
         levelPlatforms = new ParkIt.Platform[length];
         for (int i = 0; i < length; i++)
         {
-            GameObject prefab = Instantiate(Resources.Load("Prefabs/ScenePrefab") as GameObject, myTrans) as GameObject;
+            GameObject prefab = Instantiate(Resources.Load("Prefabs/ScenePrefab") as GameObject, myTrans);
 
             ScenePrefab sp = prefab.GetComponent<ScenePrefab>();
             sp.Init(prevPrefab);
