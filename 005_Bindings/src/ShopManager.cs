@@ -335,7 +335,7 @@ public class ShopManager : MonoBehaviour
     {
         // Price comes from the current page, the same value shown on the button by
         // UpdatePageMarker.
-        if ((int)CurrencyManager.Instance.coinsValue < pageUnlockRandomPrice[(int)currentShopPage])
+        if (CurrencyManager.Instance.coinsValue < pageUnlockRandomPrice[(int)currentShopPage])
             return;
 
         if (blockShopButtons)//if we are buying new car from shop...
@@ -663,7 +663,7 @@ public class ShopManager : MonoBehaviour
 
 
         // True means the player can afford it; despite the name it enables the button.
-        bool blockButtonUnlock =  currentUnlockRandomPrice <= (int)CurrencyManager.Instance.coinsValue;
+        bool blockButtonUnlock =  currentUnlockRandomPrice <= CurrencyManager.Instance.coinsValue;
 
         buyRandomButton.interactable =blockButtonUnlock;
         pageUnlockRandomButtonTxt.enabled = blockButtonUnlock;
