@@ -662,15 +662,15 @@ public class ShopManager : MonoBehaviour
         pageUnlockRandomShadowButtonTxt.text = pageUnlockRandomButtonTxt.text;
 
 
-        // True means the player can afford it; despite the name it enables the button.
-        bool blockButtonUnlock =  currentUnlockRandomPrice <= CurrencyManager.Instance.coinsValue;
+        // True means the player can afford it, which enables the button.
+        bool enableButtonUnlock =  currentUnlockRandomPrice <= CurrencyManager.Instance.coinsValue;
 
-        buyRandomButton.interactable =blockButtonUnlock;
-        pageUnlockRandomButtonTxt.enabled = blockButtonUnlock;
-        pageUnlockRandomButtonLabelTxt.enabled = blockButtonUnlock;
+        buyRandomButton.interactable =enableButtonUnlock;
+        pageUnlockRandomButtonTxt.enabled = enableButtonUnlock;
+        pageUnlockRandomButtonLabelTxt.enabled = enableButtonUnlock;
         
 
-        if (blockButtonUnlock)
+        if (enableButtonUnlock)
         {
             pageUnlockRandomCoinImage.color = Color.white;
             buyRandomButtonScaleAnim.Enable();
