@@ -188,10 +188,10 @@ public class GameManager : MonoBehaviour {
 		// them.
 		if(LevelManager.Instance.StartOfNewLevelWithChunk0()) {
 
-			CurrencyManager.Instance.currentCoins = (ObscuredInt)0;
+			CurrencyManager.Instance.currentCoins = 0;
 			
 
-			CurrencyManager.Instance.currentMisses = (ObscuredInt)0;
+			CurrencyManager.Instance.currentMisses = 0;
 
 			EventManager.Instance.TrackEvent(EventManager.Event.level_start);
 		}

@@ -48,9 +48,9 @@ public class ResultScreenAnim : MonoBehaviour
         FallingBallSfxManager.Instance.PlaySound(FallingBallSfxManager.ClipType.levelWin);
         resultScreenParticles.Enable();
         CurrencyManager currencyManager = CurrencyManager.Instance;
-        int misses = (int)currencyManager.currentMisses;
+        int misses = currencyManager.currentMisses;
         int cars = CarsCannon.Instance.GetParkedCars();
-        int coins = (int)currencyManager.currentCoins;
+        int coins = currencyManager.currentCoins;
         float pitch = 0.9f;
         // Each tick adds at most 25 points, so 60 cars take three ticks: 25, 25, then 10.
         int interval = 25;

@@ -126,7 +126,7 @@ public class ResultScreenController : MonoBehaviour
                 if (CurrencyManager.Instance.currentCoins < 300)
                     doubleCoinsButtonValue = 300;
                 else
-                    doubleCoinsButtonValue = (int)CurrencyManager.Instance.currentCoins;
+                    doubleCoinsButtonValue = CurrencyManager.Instance.currentCoins;
 
                 doubleCoinsButtonValueTxt.text = doubleCoinsButtonValue.ToString();
                 doubleCoinsButtonValueTxtShadow.text = doubleCoinsButtonValue.ToString();
